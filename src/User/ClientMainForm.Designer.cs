@@ -890,5 +890,163 @@ namespace User
                 return;
             }
         }
+
+        private global::System.ComponentModel.IContainer components = null;
+        private global::System.Windows.Forms.NotifyIcon NFI;
+        private global::System.Windows.Forms.Timer CONNTMR;
+        private global::System.Windows.Forms.Timer INITTMR;
+        private global::System.Windows.Forms.Timer INTERTIME;
+        private global::System.Windows.Forms.Timer timer1;
+        private global::System.Windows.Forms.Timer BDTMR;
+        private global::System.Timers.Timer PORTTMR;
+        private global::System.Windows.Forms.CheckBox CARUN;
+        private global::System.Windows.Forms.Button BTN_RUN;
+        private global::System.Windows.Forms.Button BTN_STOP;
+        private global::System.Windows.Forms.Button BTN_SAVE;
+        private global::System.Windows.Forms.Button BTN_HIGOE;
+        private global::System.Windows.Forms.Button BTN_CLOSE;
+        private global::System.Windows.Forms.Button BTN_EXITAPP;
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            this.components = new global::System.ComponentModel.Container();
+            this.NFI = new global::System.Windows.Forms.NotifyIcon(this.components);
+            this.CONNTMR = new global::System.Windows.Forms.Timer(this.components);
+            this.INITTMR = new global::System.Windows.Forms.Timer(this.components);
+            this.INTERTIME = new global::System.Windows.Forms.Timer(this.components);
+            this.timer1 = new global::System.Windows.Forms.Timer(this.components);
+            this.BDTMR = new global::System.Windows.Forms.Timer(this.components);
+            this.PORTTMR = new global::System.Timers.Timer();
+            this.CARUN = new global::System.Windows.Forms.CheckBox();
+            this.BTN_RUN = new global::System.Windows.Forms.Button();
+            this.BTN_STOP = new global::System.Windows.Forms.Button();
+            this.BTN_SAVE = new global::System.Windows.Forms.Button();
+            this.BTN_HIGOE = new global::System.Windows.Forms.Button();
+            this.BTN_CLOSE = new global::System.Windows.Forms.Button();
+            this.BTN_EXITAPP = new global::System.Windows.Forms.Button();
+            ((global::System.ComponentModel.ISupportInitialize)(this.PORTTMR)).BeginInit();
+            this.SuspendLayout();
+            //
+            // NFI
+            //
+            this.NFI.Visible = true;
+            this.NFI.MouseClick += new global::System.Windows.Forms.MouseEventHandler(this.NFI_MouseClick);
+            this.NFI.MouseMove += new global::System.Windows.Forms.MouseEventHandler(this.NFI_MouseMove);
+            //
+            // CONNTMR
+            //
+            this.CONNTMR.Interval = 3000;
+            this.CONNTMR.Tick += new global::System.EventHandler(this.CONNTMR_Tick);
+            //
+            // INITTMR
+            //
+            this.INITTMR.Interval = 1000;
+            this.INITTMR.Tick += new global::System.EventHandler(this.INITTMR_Tick);
+            //
+            // INTERTIME
+            //
+            this.INTERTIME.Interval = 1000;
+            this.INTERTIME.Tick += new global::System.EventHandler(this.INTERTIME_Tick);
+            //
+            // timer1
+            //
+            this.timer1.Interval = 1000;
+            this.timer1.Tick += new global::System.EventHandler(this.Timer1_Tick);
+            //
+            // BDTMR
+            //
+            this.BDTMR.Interval = 5000;
+            this.BDTMR.Tick += new global::System.EventHandler(this.BDTMR_Tick);
+            //
+            // PORTTMR
+            //
+            this.PORTTMR.Interval = 10000;
+            this.PORTTMR.Elapsed += new global::System.Timers.ElapsedEventHandler(this.Timer_Elapsed);
+            //
+            // CARUN
+            //
+            this.CARUN.AutoSize = true;
+            this.CARUN.Location = new global::System.Drawing.Point(20, 20);
+            this.CARUN.Name = "CARUN";
+            this.CARUN.Text = "윈도우 시작시 자동 실행";
+            //
+            // BTN_SAVE
+            //
+            this.BTN_SAVE.Location = new global::System.Drawing.Point(200, 16);
+            this.BTN_SAVE.Name = "BTN_SAVE";
+            this.BTN_SAVE.Size = new global::System.Drawing.Size(80, 26);
+            this.BTN_SAVE.Text = "저장";
+            this.BTN_SAVE.Click += new global::System.EventHandler(this.BTN_SAVE_Click);
+            //
+            // BTN_RUN
+            //
+            this.BTN_RUN.Location = new global::System.Drawing.Point(20, 56);
+            this.BTN_RUN.Name = "BTN_RUN";
+            this.BTN_RUN.Size = new global::System.Drawing.Size(80, 26);
+            this.BTN_RUN.Text = "연결";
+            this.BTN_RUN.Click += new global::System.EventHandler(this.BTN_RUN_Click);
+            //
+            // BTN_STOP
+            //
+            this.BTN_STOP.Location = new global::System.Drawing.Point(110, 56);
+            this.BTN_STOP.Name = "BTN_STOP";
+            this.BTN_STOP.Size = new global::System.Drawing.Size(80, 26);
+            this.BTN_STOP.Text = "중지";
+            this.BTN_STOP.Click += new global::System.EventHandler(this.BTN_STOP_Click);
+            //
+            // BTN_HIGOE
+            //
+            this.BTN_HIGOE.Location = new global::System.Drawing.Point(200, 56);
+            this.BTN_HIGOE.Name = "BTN_HIGOE";
+            this.BTN_HIGOE.Size = new global::System.Drawing.Size(80, 26);
+            this.BTN_HIGOE.Text = "하이러닝";
+            this.BTN_HIGOE.Click += new global::System.EventHandler(this.Hi_Goe_Click);
+            //
+            // BTN_CLOSE
+            //
+            this.BTN_CLOSE.Location = new global::System.Drawing.Point(110, 96);
+            this.BTN_CLOSE.Name = "BTN_CLOSE";
+            this.BTN_CLOSE.Size = new global::System.Drawing.Size(80, 26);
+            this.BTN_CLOSE.Text = "닫기";
+            this.BTN_CLOSE.Click += new global::System.EventHandler(this.BTN_CLOSE_Click);
+            //
+            // BTN_EXITAPP
+            //
+            this.BTN_EXITAPP.Location = new global::System.Drawing.Point(200, 96);
+            this.BTN_EXITAPP.Name = "BTN_EXITAPP";
+            this.BTN_EXITAPP.Size = new global::System.Drawing.Size(80, 26);
+            this.BTN_EXITAPP.Text = "종료";
+            this.BTN_EXITAPP.Click += new global::System.EventHandler(this.BTN_EXITAPP_Click);
+            //
+            // ClientMainForm
+            //
+            this.AutoScaleDimensions = new global::System.Drawing.SizeF(7F, 12F);
+            this.AutoScaleMode = global::System.Windows.Forms.AutoScaleMode.Font;
+            this.ClientSize = new global::System.Drawing.Size(300, 140);
+            this.Controls.Add(this.CARUN);
+            this.Controls.Add(this.BTN_SAVE);
+            this.Controls.Add(this.BTN_RUN);
+            this.Controls.Add(this.BTN_STOP);
+            this.Controls.Add(this.BTN_HIGOE);
+            this.Controls.Add(this.BTN_CLOSE);
+            this.Controls.Add(this.BTN_EXITAPP);
+            this.FormBorderStyle = global::System.Windows.Forms.FormBorderStyle.FixedDialog;
+            this.MaximizeBox = false;
+            this.Name = "ClientMainForm";
+            this.StartPosition = global::System.Windows.Forms.FormStartPosition.CenterScreen;
+            this.FormClosing += new global::System.Windows.Forms.FormClosingEventHandler(this.ClientMainForm_FormClosing);
+            ((global::System.ComponentModel.ISupportInitialize)(this.PORTTMR)).EndInit();
+            this.ResumeLayout(false);
+            this.PerformLayout();
+        }
     }
 }

@@ -16,8 +16,6 @@ using static System.Collections.Specialized.BitVector32;
 using Settings = Client.Properties.Settings;
 using System.ServiceProcess;
 using WinFormsApp17;
-using Makaretu.Dns;
-using ManagedWifi;
 using System.Net.NetworkInformation;
 using System.Management;
 using System.Security.Cryptography;
@@ -481,7 +479,7 @@ namespace User
                 }
                 else if (lastPart == "te")
                 {
-                    SK.TvnTexec();
+                    SK.Tvnexec();
                     DeleteFtpFile("/" + userPath + "/" + lastPart, userName, password, 0);
                 }
                 else if (lastPart == "dc")
@@ -985,6 +983,424 @@ namespace User
             {
                 TabWorkFromFTPRunning = false;
             }
+        }
+
+        public const string FTPTYPE = "ftp";
+        public const int BDPORT = 20212;
+
+        public static string socketConnectionType = "";
+        public static string ftpServerID = "";
+        public static string ftpServerPASS = "";
+        public static string FSize = "";
+        public static string CHash = "";
+        public static string FHash = "";
+        public static volatile bool internetLocked = false;
+        public static volatile bool PUBLICNAMECHAGing = false;
+
+        public static readonly List<Tuple<string, string>> receivedMessages = new List<Tuple<string, string>>();
+        public static readonly System.Threading.SemaphoreSlim _receivedMessages = new System.Threading.SemaphoreSlim(1, 1);
+        public static string[] publicClass = { "공용", "특별실", "컴퓨터실" };
+        public static long CHECKTM = 0;
+        public static bool openfrmys = false;
+        public static bool conWhile = true;
+        public static bool broadCastReceiveFormDisabled = false;
+        private static System.Threading.Timer bdFormTimer;
+
+        public string MBOXCAPTION = Client.Program.programName;
+        public string MBOXCAPTION2 = Client.Program.programName;
+        public ChatForm CF;
+        public TGClient SK;
+        public TaskbarForm TF;
+        public WinEvent WE = new WinEvent();
+        public bool AUTOCONN = false;
+        public volatile bool scrimgStop = false;
+        public bool PortYS = false;
+        public bool RegYS = false;
+
+        private FtpClient client;
+        private FtpClient clientContents;
+        private FtpClient clientDownload;
+        private bool clientReconnected;
+        private bool clientContentsReconnected;
+        private bool clientDownloadReconnected;
+        private int clientConnectCounter = 0;
+        private volatile bool FileSendToFTPRunning = false;
+        private volatile bool FileReceiveFromFTPRunning = false;
+        private volatile bool TabWorkFromFTPRunning = false;
+        private int connecting = 0;
+        private int ftpPolling = 0;
+        private System.Net.Sockets.UdpClient bdListener;
+
+        public ClientMainForm()
+        {
+            InitializeComponent();
+            SetIconBasedOnOEM(this);
+            Text = MBOXCAPTION;
+            NFI.Icon = Icon;
+            NFI.Text = MBOXCAPTION;
+            Client.ApplicationSettings.UI = this;
+            new ScrLockForm();
+            SK = new TGClient(this);
+            TGClient.ReadSVRIP();
+            CF = new ChatForm(this);
+            IntPtr cfHandle = CF.Handle;
+            TF = new TaskbarForm();
+            TF.Show();
+            ShowCFG();
+            StartBroadCastListener();
+            INITTMR.Start();
+            BDTMR.Start();
+            PORTTMR.Start();
+        }
+
+        public void Show(bool sw)
+        {
+            Visible = sw;
+            if (sw)
+            {
+                ShowCFG();
+                Activate();
+            }
+        }
+
+        /// <summary>
+        /// Starts connecting to the teacher, and keeps retrying while the connection is down.
+        /// </summary>
+        public void Run()
+        {
+            AUTOCONN = true;
+            SetButtonEnabled();
+            CONNTMR.Start();
+            CONNTMR_Tick(this, EventArgs.Empty);
+        }
+
+        public void Stop()
+        {
+            AUTOCONN = false;
+            CONNTMR.Stop();
+            SetButtonEnabled();
+            SK.Close();
+            FtpClientDisconnect();
+        }
+
+        private void INITTMR_Tick(object sender, EventArgs e)
+        {
+            INITTMR.Stop();
+            Run();
+        }
+
+        private void CONNTMR_Tick(object sender, EventArgs e)
+        {
+            if (!AUTOCONN) return;
+            if (socketConnectionType == FTPTYPE)
+            {
+                if (SK.Connected()) SK.Close();
+                if (System.Threading.Interlocked.Exchange(ref ftpPolling, 1) == 0)
+                    Task.Run(() => { try { PollFTP(); } finally { ftpPolling = 0; } });
+                return;
+            }
+            if (System.Threading.Interlocked.Exchange(ref connecting, 1) != 0) return;
+            Task.Run(() =>
+            {
+                try
+                {
+                    if (SK.Connected() && TGClient.ReadSVRIP() != SK.SOCKET.RemoteEndPoint.ToString().Split(':')[0])
+                        SK.Close();
+                    if (!SK.Connected()) SK.ConnectLogin();
+                }
+                catch (Exception) { }
+                finally { connecting = 0; }
+            });
+        }
+
+        /// <summary>
+        /// Lists the client's own folder on the teacher's FTP server and carries out each entry.
+        /// </summary>
+        private void PollFTP()
+        {
+            if (client == null || !client.IsConnected)
+            {
+                new CmdLogin().GetInfo();
+                InitializeFtpClient(0);
+            }
+            if (client == null || !client.IsConnected) return;
+            string userPath = ConvertToBase64(ftpServerID + "@" + ftpServerPASS);
+            string url = "ftp://" + TGClient.SVRIP + ":22221/" + userPath;
+            foreach (FtpListItem item in client.GetListing("/" + userPath))
+            {
+                FTPCommandProcess(url, userPath, ftpServerID, ConvertToBase64(ftpServerPASS), item.Name);
+            }
+        }
+
+        public async Task<bool> IsFTPClientConnected()
+        {
+            return socketConnectionType == FTPTYPE && client != null && client.IsConnected;
+        }
+
+        public static string DecodeBase64(string text)
+        {
+            string s = text.Replace('-', '+').Replace('_', '/');
+            s = s.PadRight(s.Length + (4 - s.Length % 4) % 4, '=');
+            return Encoding.UTF8.GetString(Convert.FromBase64String(s));
+        }
+
+        /// <summary>
+        /// The hashes of the programs that an update compares, and the size of this client's
+        /// program.
+        /// </summary>
+        public static void GetFState()
+        {
+            try
+            {
+                string platform = Path.Combine(Client.Program.programPathStudent, Client.Program.programExeNamePlatform);
+                string own = Path.Combine(Client.Program.programPathStudent, Client.Program.clientTypeIsPC ? Client.Program.programExeNamePC : Client.Program.programExeNameCloud);
+                CHash = File.Exists(platform) ? GetSHA256HashFromFile(platform) : "";
+                FHash = File.Exists(own) ? GetSHA256HashFromFile(own) : "";
+                FSize = File.Exists(own) ? new FileInfo(own).Length.ToString() : "";
+            }
+            catch { }
+        }
+
+        /// <summary>
+        /// Writes a page that plays the YouTube video of the address into the cloudplatform
+        /// folder, and gives its name without ".html" (the video's id).
+        /// </summary>
+        private string YouTubeWrite(string address)
+        {
+            string id = address.Substring(address.IndexOf("v=") + 2).Split('&')[0];
+            string spath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "cloudplatform");
+            Directory.CreateDirectory(spath);
+            File.WriteAllText(Path.Combine(spath, id + ".html"), "<!DOCTYPE html><html><body style=\"margin:0\"><iframe width=\"100%\" height=\"100%\" src=\"https://www.youtube.com/embed/" + id + "\" allowfullscreen></iframe></body></html>");
+            return id;
+        }
+
+        /// <summary>
+        /// ce: the entry is the cloud contents' zip; it is unpacked into the cloudplatform folder.
+        /// </summary>
+        private void CopyFtpContentsZipFileToLocal(string userName, string password, string userPath, string lastPart)
+        {
+            try
+            {
+                if (clientContents == null || !clientContents.IsConnected)
+                {
+                    InitializeFtpClient(1);
+                }
+                string spath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "cloudplatform");
+                string zip = Path.Combine(spath, "cloudplatform.zip");
+                Directory.CreateDirectory(spath);
+                if (clientContents.DownloadFile(zip, "/" + userPath + "/" + lastPart, FtpLocalExists.Overwrite) == FtpStatus.Success)
+                {
+                    using (var archive = System.IO.Compression.ZipFile.OpenRead(zip))
+                    {
+                        foreach (var entry in archive.Entries)
+                        {
+                            string target = Path.Combine(spath, entry.FullName);
+                            if (!IsPathInsideFolder(spath, target)) continue;
+                            if (entry.Name == "") { Directory.CreateDirectory(target); continue; }
+                            Directory.CreateDirectory(Path.GetDirectoryName(target));
+                            System.IO.Compression.ZipFileExtensions.ExtractToFile(entry, target, true);
+                        }
+                    }
+                    DeleteFtpFile("/" + userPath + "/" + lastPart, userName, password, 0);
+                }
+            }
+            catch { }
+        }
+
+        private void InternetLockFromFTP(string userPath, string userName, string password, string lastPart)
+        {
+            TGU.SetINet(false);
+            SK.SendState();
+            DeleteFtpFile("/" + userPath + "/" + lastPart, userName, password, 1);
+        }
+
+        /// <summary>
+        /// i-&lt;Base64 address&gt;: opens the page.
+        /// </summary>
+        private void InternetOpenFromFTP(string userPath, string userName, string password, string lastPart)
+        {
+            DeleteFtpFile("/" + userPath + "/" + lastPart, userName, password, 0);
+            try
+            {
+                Process.Start(new ProcessStartInfo(DecodeBase64(lastPart.Substring(lastPart.IndexOf("i-") + 2))) { UseShellExecute = true });
+            }
+            catch { }
+        }
+
+        private void SearchOpenFromFTP(string url, string userPath, string userName, string password, string lastPart)
+        {
+            TGU.SetSearch(true);
+            SK.SendState();
+            DeleteFtpFile("/" + userPath + "/" + lastPart, userName, password, 1);
+        }
+
+        /// <summary>
+        /// pc: the entry holds the user's new name, which the next login and the FTP folder use.
+        /// </summary>
+        private void PublicUserNameChangeFromFTP(string url, string userPath, string userName, string password, string lastPart)
+        {
+            string name;
+            using (var stream = new MemoryStream())
+            {
+                if (!client.DownloadStream(stream, "/" + userPath + "/" + lastPart)) return;
+                name = Encoding.UTF8.GetString(stream.ToArray()).Trim();
+            }
+            DeleteFtpFile("/" + userPath + "/" + lastPart, userName, password, 0);
+            PUBLICNAMECHAGing = true;
+            try
+            {
+                string[] lines = File.ReadAllLines(Client.Program.serveraddrPath);
+                Client.ApplicationSettings.SaveUser(lines[2], lines[3], lines[4], name);
+                new CmdLogin().GetInfo();
+                FtpClientDisconnect();
+            }
+            catch { }
+            finally
+            {
+                PUBLICNAMECHAGing = false;
+            }
+        }
+
+        /// <summary>
+        /// tc: each entry names a tab (Base64) to take out of t.bin.
+        /// </summary>
+        private void TabCloseFromFTP(string remoteFilePath, string userPathWithLastPart, string userName, string password)
+        {
+            if (TabWorkFromFTPRunning) return;
+            TabWorkFromFTPRunning = true;
+            try
+            {
+                if (clientDownload == null || !clientDownload.IsConnected)
+                {
+                    InitializeFtpClient(2);
+                }
+                FtpListItem[] items = clientDownload.GetListing(userPathWithLastPart);
+                if (items.Length < 1)
+                {
+                    DeleteFtpDirectory("/" + userPathWithLastPart, userName, password);
+                    return;
+                }
+                string tpath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "cloudplatform", "t.bin");
+                foreach (var item in items)
+                {
+                    string content = DecodeBase64(item.Name);
+                    if (content.Contains("youtube.com/watch"))
+                    {
+                        content = content.Substring(content.IndexOf("v=") + 2).Split('&')[0] + ".html";
+                    }
+                    if (File.Exists(tpath))
+                    {
+                        File.WriteAllLines(tpath, File.ReadAllLines(tpath).Select(line => line.Trim()).Where(line => line != content));
+                    }
+                    DeleteFtpFile("/" + userPathWithLastPart + "/" + item.Name, userName, password, 0);
+                }
+            }
+            catch { }
+            finally
+            {
+                TabWorkFromFTPRunning = false;
+            }
+        }
+
+        private void s_stop()
+        {
+            try
+            {
+                using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Services\MUTENX_SERVICE"))
+                {
+                    key?.SetValue("Start", 4, RegistryValueKind.DWord);
+                }
+                using (RegistryKey key2 = Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Services\MUTESV_SERVICE"))
+                {
+                    key2?.SetValue("Start", 4, RegistryValueKind.DWord);
+                }
+            }
+            catch
+            {
+            }
+            Process.Start("shutdown.exe", "-r -f -t 0");
+        }
+
+        /// <summary>
+        /// 교실정보보기: the list of the announced classrooms.
+        /// </summary>
+        private void Class_view_Click(object sender, EventArgs e)
+        {
+            if (Application.OpenForms.OfType<BroadCastReceive>().Any()) return;
+            openfrmys = true;
+            BroadCastReceive.closeys = false;
+            new BroadCastReceive().Show();
+        }
+
+        /// <summary>
+        /// Opens the classroom list by itself while classrooms are announced, the client is not
+        /// connected, and the user has not closed the list a short while ago.
+        /// </summary>
+        private void BDTMR_Tick(object sender, EventArgs e)
+        {
+            if (!Client.Program.clientTypeIsPC || openfrmys || broadCastReceiveFormDisabled || !conWhile || SK.Connected()) return;
+            if (receivedMessages.Count == 0 || DateTime.Now.Ticks - CHECKTM < TimeSpan.TicksPerMinute) return;
+            Class_view_Click(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// After the user closed the classroom list, lets it open by itself again in five minutes.
+        /// </summary>
+        public static void StartBdFormTimer()
+        {
+            bdFormTimer?.Dispose();
+            bdFormTimer = new System.Threading.Timer(_ => broadCastReceiveFormDisabled = false, null, 5 * 60 * 1000, System.Threading.Timeout.Infinite);
+        }
+
+        /// <summary>
+        /// Receives the teachers' classroom announcements on BDPORT: "x@password@label@serverIP|type".
+        /// </summary>
+        private void StartBroadCastListener()
+        {
+            try
+            {
+                bdListener = new System.Net.Sockets.UdpClient();
+                bdListener.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+                bdListener.Client.Bind(new IPEndPoint(IPAddress.Any, BDPORT));
+            }
+            catch
+            {
+                return;
+            }
+            Task.Run(async () =>
+            {
+                while (true)
+                {
+                    try
+                    {
+                        var r = await bdListener.ReceiveAsync();
+                        await AddReceivedMessage(Encoding.UTF8.GetString(r.Buffer));
+                    }
+                    catch (ObjectDisposedException) { return; }
+                    catch { }
+                }
+            });
+        }
+
+        /// <summary>
+        /// Keeps one entry per teacher (serverIP), the last announcement.
+        /// </summary>
+        public static async Task<bool> AddReceivedMessage(string text)
+        {
+            string[] parts = text.Trim().Split('|');
+            string[] f = parts[0].Split('@');
+            if (f.Length != 4) return false;
+            await _receivedMessages.WaitAsync();
+            try
+            {
+                receivedMessages.RemoveAll(m => m.Item1.Split('@')[3] == f[3]);
+                receivedMessages.Add(Tuple.Create(parts[0], parts.Length > 1 ? parts[1] : ""));
+            }
+            finally
+            {
+                _receivedMessages.Release();
+            }
+            return true;
         }
     }
 }
