@@ -1116,7 +1116,7 @@ namespace User
         /// <summary>
         /// Lists the client's own folder on the teacher's FTP server and carries out each entry.
         /// </summary>
-        private void PollFTP()
+        internal void PollFTP()
         {
             if (client == null || !client.IsConnected)
             {

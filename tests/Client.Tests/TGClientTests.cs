@@ -12,6 +12,8 @@ namespace Client.Tests
         {
             Setup.Folder("127.0.0.1", "", "3", "2", "7", "홍길동");
             CmdLogin.CLASSIMSINAME = "";
+            TGClient.SCRLOCK = false;
+            TGU.SetSearch(true);
             TGU.SetINet(true);
             var l = new TcpListener(IPAddress.Loopback, TGSocket.DEFAULTPORT);
             l.Start();
