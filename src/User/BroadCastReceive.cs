@@ -485,7 +485,9 @@ namespace User
             }
 
             string str_ip = LV_BD.SelectedItems[0].Tag.ToString().Split('@')[0];
+            string str_type = LV_BD.SelectedItems[0].Tag.ToString().Split('@')[1];
             String str_item = LV_BD.SelectedItems[0].Text;
+            TXT_PW = ClientMainForm.receivedMessages.Last(m => m.Item1.EndsWith("@" + str_item + "@" + str_ip)).Item1.Split('@')[1];
 
             bool dmz = false;
             try
@@ -520,7 +522,7 @@ namespace User
                         {
                             try
                             {
-                                ClientMainForm.socketConnectionType = LV_BD.SelectedItems[0].Tag.ToString().Split('@')[1];
+                                ClientMainForm.socketConnectionType = str_type;
                                 string[] lines = File.ReadAllLines(Program.serveraddrPath);
 
                                 if (lines.Length != 0)
@@ -549,7 +551,7 @@ namespace User
                 {
                     try
                     {
-                        ClientMainForm.socketConnectionType = LV_BD.SelectedItems[0].Tag.ToString().Split('@')[1];
+                        ClientMainForm.socketConnectionType = str_type;
                         string[] lines = File.ReadAllLines(Program.serveraddrPath);
 
                         if (lines.Length != 0)

@@ -1383,7 +1383,7 @@ namespace User
         }
 
         /// <summary>
-        /// Keeps one entry per teacher (serverIP), the last announcement.
+        /// Keeps one entry per teacher's classroom (serverIP and label), the last announcement.
         /// </summary>
         public static async Task<bool> AddReceivedMessage(string text)
         {
@@ -1393,7 +1393,7 @@ namespace User
             await _receivedMessages.WaitAsync();
             try
             {
-                receivedMessages.RemoveAll(m => m.Item1.Split('@')[3] == f[3]);
+                receivedMessages.RemoveAll(m => m.Item1.Split('@')[3] == f[3] && m.Item1.Split('@')[2].Split('/')[0] == f[2].Split('/')[0]);
                 receivedMessages.Add(Tuple.Create(parts[0], parts.Length > 1 ? parts[1] : ""));
             }
             finally
