@@ -130,6 +130,7 @@ namespace IXLARIA
         public static void SetINet(bool on)
         {
             INETLOCK = !on;
+            User.ClientMainForm.internetLocked = !on;
             try
             {
                 using (RegistryKey rk = Registry.CurrentUser.CreateSubKey(INETKEY))

@@ -311,10 +311,6 @@ namespace User
 
         private async void ClientMainForm_FormClosing(object sender, global::System.Windows.Forms.FormClosingEventArgs e)
         {
-            scrimgStop = true;
-
-            await System.Threading.Tasks.Task.Delay(1000);
-
             // Cancel the Closing event from closing the form.
             if (e.CloseReason != global::System.Windows.Forms.CloseReason.WindowsShutDown && IXLARIA.TGU.ENDSESSION == false)
             {
@@ -326,6 +322,10 @@ namespace User
                     return;
                 }
             }
+
+            scrimgStop = true;
+
+            await System.Threading.Tasks.Task.Delay(1000);
 
             Stop();
 

@@ -413,7 +413,7 @@ namespace User
                     }
 
 
-                    using (RegistryKey subKey = Registry.CurrentUser.OpenSubKey(@"Software\TalriZa"))
+                    using (RegistryKey subKey = Registry.CurrentUser.OpenSubKey(@"Software\CloudSchool"))
                     {
                         // "Port" 값이 비어 있는지 확인합니다.
                         object value = subKey?.GetValue("Port");
@@ -543,7 +543,7 @@ namespace User
 
                 // Decides whether a port name is shown. isComportShown and isInternetLocked
                 // together decide at the end whether the widget is hidden.
-                using (RegistryKey subKey = Registry.CurrentUser.OpenSubKey(@"Software\TalriZa"))
+                using (RegistryKey subKey = Registry.CurrentUser.OpenSubKey(@"Software\CloudSchool"))
                 {
                     if (subKey == null)
                     {

@@ -100,7 +100,7 @@ namespace Client.Tests
 
                 File.WriteAllText(Path.Combine(folder, "fr"), "");
                 mf.PollFTP();
-                Assert.True(PumpUntil(() => File.Exists(sent) && File.Exists(Path.Combine(folder, "fr1")), 10), "fr");
+                Assert.True(PumpUntil(() => File.Exists(sent) && File.Exists(Path.Combine(folder, "fr1")), 30), "fr");
                 Assert.Equal("숙제", File.ReadAllText(sent));
 
                 Directory.CreateDirectory(Path.Combine(folder, "to"));

@@ -32,11 +32,11 @@ namespace Client.Tests
             Assert.Equal(IxlaRiaType.HC_STATE, cmd);
             var state = Assert.IsType<CmdState>(o);
             Assert.True(state.INETLOCK && !state.SCRLOCK && !state.SEARCHLOCK);
-            Assert.True(TGU.INETLOCK);
+            Assert.True(TGU.INETLOCK && User.ClientMainForm.internetLocked);
 
             Assert.True(server.WriteCmd(IxlaRiaType.HC_INETUNLOCK, null));
             Assert.True(server.ReadCmd(out cmd, out o));
-            Assert.False(Assert.IsType<CmdState>(o).INETLOCK);
+            Assert.False(Assert.IsType<CmdState>(o).INETLOCK || User.ClientMainForm.internetLocked);
             sk.Close();
             server.Close();
         }
