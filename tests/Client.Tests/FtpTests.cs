@@ -109,6 +109,10 @@ namespace Client.Tests
                 Assert.True(PumpUntil(() => File.Exists(tbin), 10), "to");
                 Assert.Equal("https://example.org/page", File.ReadAllText(tbin).Trim());
 
+                var chat = System.Threading.Tasks.Task.Run(() => mf.SendChatMessage("질문 있어요"));
+                Assert.True(PumpUntil(() => chat.IsCompleted, 30) && chat.Result, "chat");
+                Assert.Equal("질문 있어요", File.ReadAllText(Path.Combine(folder, "cc", "1")));
+
                 File.Delete(Path.Combine(share, "보낼파일", "b.txt"));
                 File.WriteAllText(Path.Combine(folder, "fr"), "");
                 mf.PollFTP();
