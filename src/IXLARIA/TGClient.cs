@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Windows.Forms;
 using Client;
 using Microsoft.Win32;
 
@@ -48,7 +47,7 @@ namespace IXLARIA
             if (!Connect(ReadSVRIP(), DEFAULTPORT)) return false;
             CmdLogin login = new CmdLogin(CmdLogin.TYPE_CONNECTION);
             login.SCRLOCK = SCRLOCK;
-            login.INETLOCK = TGU.INETLOCK;
+            login.INETLOCK = User.ClientMainForm.internetLocked;
             login.SEARCHLOCK = TGU.SEARCHLOCK;
             login.MAC = GetMAC();
             if (!WriteCmd(IxlaRiaType.HC_LOGIN, login) || !BeginReceive())
@@ -63,7 +62,7 @@ namespace IXLARIA
         {
             CmdState cs = new CmdState();
             cs.SCRLOCK = SCRLOCK;
-            cs.INETLOCK = TGU.INETLOCK;
+            cs.INETLOCK = User.ClientMainForm.internetLocked;
             cs.SEARCHLOCK = TGU.SEARCHLOCK;
             return SendCmd(IxlaRiaType.HC_STATE, cs);
         }

@@ -1,7 +1,3 @@
-using System.Diagnostics;
-using System.IO;
-using Client;
-
 namespace IXLARIA
 {
     /// <summary>

@@ -14,7 +14,6 @@ namespace IXLARIA
     {
         public static volatile bool EXITAPP = false;
         public static volatile bool ENDSESSION = false;
-        public static volatile bool INETLOCK = false;
         public static volatile bool SEARCHLOCK = false;
 
         public enum VMSG
@@ -129,7 +128,6 @@ namespace IXLARIA
         /// </summary>
         public static void SetINet(bool on)
         {
-            INETLOCK = !on;
             User.ClientMainForm.internetLocked = !on;
             try
             {

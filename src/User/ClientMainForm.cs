@@ -1167,11 +1167,19 @@ namespace User
         /// </summary>
         private string YouTubeWrite(string address)
         {
-            string id = address.Substring(address.IndexOf("v=") + 2).Split('&')[0];
+            string id = YouTubeId(address);
             string spath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "cloudplatform");
             Directory.CreateDirectory(spath);
             File.WriteAllText(Path.Combine(spath, id + ".html"), "<!DOCTYPE html><html><body style=\"margin:0\"><iframe width=\"100%\" height=\"100%\" src=\"https://www.youtube.com/embed/" + id + "\" allowfullscreen></iframe></body></html>");
             return id;
+        }
+
+        /// <summary>
+        /// The video's id: the value of v= in a YouTube address.
+        /// </summary>
+        private static string YouTubeId(string address)
+        {
+            return address.Substring(address.IndexOf("v=") + 2).Split('&')[0];
         }
 
         /// <summary>
@@ -1286,7 +1294,7 @@ namespace User
                     string content = DecodeBase64(item.Name);
                     if (content.Contains("youtube.com/watch"))
                     {
-                        content = content.Substring(content.IndexOf("v=") + 2).Split('&')[0] + ".html";
+                        content = YouTubeId(content) + ".html";
                     }
                     if (File.Exists(tpath))
                     {

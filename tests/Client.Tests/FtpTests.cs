@@ -87,11 +87,11 @@ namespace Client.Tests
                 string sent = Path.Combine(root, "f", "r", ID + "@" + PASS + "_b.txt");
                 string tbin = Path.Combine(cloud, "t.bin");
                 PumpUntil(() => File.Exists(got) && mbx.Text.Contains("선생님 말씀")
-                    && TGClient.SCRLOCK && TGU.INETLOCK && File.Exists(Path.Combine(home, "temp", "new.txt")), 30);
+                    && TGClient.SCRLOCK && ClientMainForm.internetLocked && File.Exists(Path.Combine(home, "temp", "new.txt")), 30);
                 Assert.True(File.Exists(got), "fs");
                 Assert.Contains("선생님 말씀", mbx.Text);
                 Assert.True(TGClient.SCRLOCK, "sd");
-                Assert.True(TGU.INETLOCK, "id");
+                Assert.True(ClientMainForm.internetLocked, "id");
                 Assert.True(File.Exists(Path.Combine(home, "temp", "new.txt")), "update");
                 Assert.Equal("받은 내용", File.ReadAllText(got));
                 Assert.True(PumpUntil(() => File.Exists(Path.Combine(folder, "sd1")) && File.Exists(Path.Combine(folder, "id1"))

@@ -32,7 +32,7 @@ namespace Client.Tests
             Assert.Equal(IxlaRiaType.HC_STATE, cmd);
             var state = Assert.IsType<CmdState>(o);
             Assert.True(state.INETLOCK && !state.SCRLOCK && !state.SEARCHLOCK);
-            Assert.True(TGU.INETLOCK && User.ClientMainForm.internetLocked);
+            Assert.True(User.ClientMainForm.internetLocked);
 
             Assert.True(server.WriteCmd(IxlaRiaType.HC_INETUNLOCK, null));
             Assert.True(server.ReadCmd(out cmd, out o));
