@@ -1044,7 +1044,9 @@ namespace User
             TGClient.ReadSVRIP();
             CF = new ChatForm(this);
             IntPtr cfHandle = CF.Handle;
-            TF = new TaskbarForm();
+            // Created without a taskbar button, as its Load asks: changing it inside Load makes
+            // Mono recreate the window and run Load a second time, leaving a blank label on top.
+            TF = new TaskbarForm { ShowInTaskbar = false };
             TF.Show();
             ShowCFG();
             StartBroadCastListener();
