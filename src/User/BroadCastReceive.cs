@@ -487,7 +487,8 @@ namespace User
             string str_ip = LV_BD.SelectedItems[0].Tag.ToString().Split('@')[0];
             string str_type = LV_BD.SelectedItems[0].Tag.ToString().Split('@')[1];
             String str_item = LV_BD.SelectedItems[0].Text;
-            TXT_PW = ClientMainForm.receivedMessages.Last(m => m.Item1.EndsWith("@" + str_item + "@" + str_ip)).Item1.Split('@')[1];
+            // Kept aside: the list's refresh rewrites TXT_PW while the password box is open.
+            string pw = TXT_PW = ClientMainForm.receivedMessages.Last(m => m.Item1.EndsWith("@" + str_item + "@" + str_ip)).Item1.Split('@')[1];
 
             bool dmz = false;
             try
@@ -518,7 +519,7 @@ namespace User
                     string password = "비밀번호를 입력해주세요.";
                     if (InputBox(Program.programName, "비밀번호 입력", ref password) == DialogResult.OK)
                     {
-                        if (password == TXT_PW)
+                        if (password == pw)
                         {
                             try
                             {
@@ -576,7 +577,7 @@ namespace User
                 string password = "비밀번호를 입력해주세요.";
                 if (InputBox(Program.programName, "비밀번호 입력", ref password) == DialogResult.OK)
                 {
-                    if (password == TXT_PW)
+                    if (password == pw)
                     {
                         try
                         {

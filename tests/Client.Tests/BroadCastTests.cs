@@ -17,12 +17,13 @@ namespace Client.Tests
 
         /// <summary>
         /// Double-clicks the selected classroom, answering its password box with password, and
-        /// gives the text of the message box that followed ("" for none).
+        /// gives the text of the message box that followed ("" for none). The box is answered
+        /// after wait milliseconds, so a longer wait lets the list refresh while it is open.
         /// </summary>
-        static string Choose(BroadCastReceive br, string password)
+        static string Choose(BroadCastReceive br, string password, int wait = 200)
         {
             string message = "";
-            var t = new Timer { Interval = 200 };
+            var t = new Timer { Interval = wait };
             t.Tick += (s, e) =>
             {
                 foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
@@ -75,7 +76,7 @@ namespace Client.Tests
                 Assert.Equal("", File.ReadAllLines(Program.serveraddrPath)[0]);
 
                 lv.Items[0].Selected = true;
-                Assert.Equal("", Choose(br, "1111"));
+                Assert.Equal("", Choose(br, "1111", 6000));
                 Assert.Equal("127.0.0.1", File.ReadAllLines(Program.serveraddrPath)[0]);
                 Assert.Equal("ftp", ClientMainForm.socketConnectionType);
                 Assert.Equal("과학실", CmdLogin.CLASSIMSINAME);
