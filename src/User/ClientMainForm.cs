@@ -1123,6 +1123,7 @@ namespace User
             if (client == null || !client.IsConnected)
             {
                 new CmdLogin().GetInfo();
+                TGClient.ReadSVRIP();
                 InitializeFtpClient(0);
             }
             if (client == null || !client.IsConnected) return;

@@ -49,7 +49,7 @@ namespace Client.Tests
 
         private void PollerBody()
         {
-            string home = Setup.Folder("127.0.0.1", "", "3", "2", "7", "홍길동");
+            string home = Setup.Folder("127.0.0.2", "", "3", "2", "7", "홍길동");
             Program.programName = "ClientTest";
             string root = Path.Combine(home, "ftp");
             string folder = Path.Combine(root, ClientMainForm.ConvertToBase64(ID + "@" + PASS));
@@ -81,6 +81,9 @@ namespace Client.Tests
 
                 ClientMainForm.socketConnectionType = ClientMainForm.FTPTYPE;
                 var mf = new ClientMainForm();
+                string[] lines = File.ReadAllLines(Program.serveraddrPath);
+                lines[0] = "127.0.0.1"; // the teacher chosen in the classroom list after the start
+                File.WriteAllLines(Program.serveraddrPath, lines);
                 mf.PollFTP();
                 var mbx = (RichTextBox)typeof(ChatForm).GetField("MBX", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(mf.CF);
                 string got = Path.Combine(share, "받은파일", "a.txt");
