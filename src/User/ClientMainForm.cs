@@ -1349,7 +1349,7 @@ namespace User
         /// </summary>
         private void BDTMR_Tick(object sender, EventArgs e)
         {
-            if (!Client.Program.clientTypeIsPC || openfrmys || broadCastReceiveFormDisabled || !conWhile || SK.Connected()) return;
+            if (!Client.Program.clientTypeIsPC || openfrmys || broadCastReceiveFormDisabled || !conWhile || SK.Connected() || IsFTPClientConnected().Result) return;
             if (receivedMessages.Count == 0 || DateTime.Now.Ticks - CHECKTM < TimeSpan.TicksPerMinute) return;
             Class_view_Click(this, EventArgs.Empty);
         }

@@ -100,6 +100,11 @@ namespace Client.Tests
                 Assert.True(PumpUntil(() => File.Exists(Path.Combine(folder, "sd1")) && File.Exists(Path.Combine(folder, "id1"))
                     && !File.Exists(Path.Combine(folder, "cs", "1")), 10));
                 Assert.True(mf.IsFTPClientConnected().Result);
+                ClientMainForm.receivedMessages.Add(Tuple.Create("x@1@과학실@127.0.0.1", "ftp"));
+                ClientMainForm.CHECKTM = 0;
+                typeof(ClientMainForm).GetMethod("BDTMR_Tick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(mf, new object[] { mf, EventArgs.Empty });
+                Assert.Empty(Application.OpenForms.OfType<BroadCastReceive>()); // connected over FTP: the classroom list stays closed
+                ClientMainForm.receivedMessages.Clear();
 
                 File.WriteAllText(Path.Combine(folder, "fr"), "");
                 mf.PollFTP();
