@@ -1042,6 +1042,7 @@ namespace User
             new ScrLockForm();
             SK = new TGClient(this);
             TGClient.ReadSVRIP();
+            GetFState();
             CF = new ChatForm(this);
             IntPtr cfHandle = CF.Handle;
             // Created without a taskbar button, as its Load asks: changing it inside Load makes

@@ -64,7 +64,8 @@ namespace Client.Tests
             Directory.CreateDirectory(Path.Combine(root, "u"));
             using (var zip = ZipFile.Open(Path.Combine(root, "u", "Client.zip"), ZipArchiveMode.Create))
                 using (var w = new StreamWriter(zip.CreateEntry("new.txt").Open())) w.Write("v2");
-            File.WriteAllText(Path.Combine(root, "u", "i.txt"), "newhash;;");
+            File.WriteAllText(Path.Combine(home, "Client.exe"), "v1");
+            File.WriteAllText(Path.Combine(root, "u", "i.txt"), ClientMainForm.GetSHA256HashFromFile(Path.Combine(home, "Client.exe")) + ";;");
             var ftp = StartFtp(root);
             try
             {
@@ -90,12 +91,12 @@ namespace Client.Tests
                 string sent = Path.Combine(root, "f", "r", ID + "@" + PASS + "_b.txt");
                 string tbin = Path.Combine(cloud, "t.bin");
                 PumpUntil(() => File.Exists(got) && mbx.Text.Contains("선생님 말씀")
-                    && TGClient.SCRLOCK && ClientMainForm.internetLocked && File.Exists(Path.Combine(home, "temp", "new.txt")), 30);
+                    && TGClient.SCRLOCK && ClientMainForm.internetLocked, 30);
                 Assert.True(File.Exists(got), "fs");
                 Assert.Contains("선생님 말씀", mbx.Text);
                 Assert.True(TGClient.SCRLOCK, "sd");
                 Assert.True(ClientMainForm.internetLocked, "id");
-                Assert.True(File.Exists(Path.Combine(home, "temp", "new.txt")), "update");
+                Assert.False(File.Exists(Path.Combine(home, "temp", "new.txt")), "same hash: nothing downloaded");
                 Assert.Equal("받은 내용", File.ReadAllText(got));
                 Assert.True(PumpUntil(() => File.Exists(Path.Combine(folder, "sd1")) && File.Exists(Path.Combine(folder, "id1"))
                     && !File.Exists(Path.Combine(folder, "cs", "1")), 10));
@@ -125,6 +126,11 @@ namespace Client.Tests
                 File.WriteAllText(Path.Combine(folder, "fr"), "");
                 mf.PollFTP();
                 Assert.True(PumpUntil(() => WinFormsApp17.NotificationForm.LastMessage.Contains("[보낼파일] 폴더에 파일이 없습니다"), 10));
+
+                File.WriteAllText(Path.Combine(root, "u", "i.txt"), "newhash;;");
+                mf.Stop();
+                mf.PollFTP();
+                Assert.True(PumpUntil(() => File.Exists(Path.Combine(home, "temp", "new.txt")), 10), "update");
                 TGU.EXITAPP = true;
                 mf.Stop();
                 mf.Close();
