@@ -82,10 +82,7 @@ namespace Client.Tests
                 Assert.Equal("과학실", CmdLogin.CLASSIMSINAME);
                 ClientMainForm.socketConnectionType = "";
                 CmdLogin.CLASSIMSINAME = "";
-                TGU.EXITAPP = true;
-                mf.Stop();
-                mf.Close();
-                TGU.EXITAPP = false;
+                Setup.Close(mf);
             });
         }
     }

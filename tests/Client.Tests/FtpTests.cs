@@ -85,7 +85,6 @@ namespace Client.Tests
                 string[] lines = File.ReadAllLines(Program.serveraddrPath);
                 lines[0] = "127.0.0.1"; // the teacher chosen in the classroom list after the start
                 File.WriteAllLines(Program.serveraddrPath, lines);
-                mf.PollFTP();
                 var mbx = (RichTextBox)typeof(ChatForm).GetField("MBX", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(mf.CF);
                 string got = Path.Combine(share, "받은파일", "a.txt");
                 string sent = Path.Combine(root, "f", "r", ID + "@" + PASS + "_b.txt");
@@ -108,13 +107,11 @@ namespace Client.Tests
                 ClientMainForm.receivedMessages.Clear();
 
                 File.WriteAllText(Path.Combine(folder, "fr"), "");
-                mf.PollFTP();
                 Assert.True(PumpUntil(() => File.Exists(sent) && File.Exists(Path.Combine(folder, "fr1")), 30), "fr");
                 Assert.Equal("숙제", File.ReadAllText(sent));
 
                 Directory.CreateDirectory(Path.Combine(folder, "to"));
                 File.WriteAllText(Path.Combine(folder, "to", ClientMainForm.ConvertToBase64("https://example.org/page")), "");
-                mf.PollFTP();
                 Assert.True(PumpUntil(() => File.Exists(tbin), 10), "to");
                 Assert.Equal("https://example.org/page", File.ReadAllText(tbin).Trim());
 
@@ -124,17 +121,13 @@ namespace Client.Tests
 
                 File.Delete(Path.Combine(share, "보낼파일", "b.txt"));
                 File.WriteAllText(Path.Combine(folder, "fr"), "");
-                mf.PollFTP();
                 Assert.True(PumpUntil(() => WinFormsApp17.NotificationForm.LastMessage.Contains("[보낼파일] 폴더에 파일이 없습니다"), 10));
 
                 File.WriteAllText(Path.Combine(root, "u", "i.txt"), "newhash;;");
                 mf.Stop();
-                mf.PollFTP();
+                mf.Run();
                 Assert.True(PumpUntil(() => File.Exists(Path.Combine(home, "temp", "new.txt")), 10), "update");
-                TGU.EXITAPP = true;
-                mf.Stop();
-                mf.Close();
-                TGU.EXITAPP = false;
+                Setup.Close(mf);
             }
             finally
             {

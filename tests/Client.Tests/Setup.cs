@@ -21,16 +21,44 @@ namespace Client.Tests
         }
 
         /// <summary>
-        /// Runs a test body that uses the program's windows on a thread of its own, as the
-        /// program's UI thread, and passes on its failure.
+        /// Ends a main window as 종료 does. Its seat timer (System.Timers) would outlive it and
+        /// keep writing the seat's port, which the program's end stops, so it is stopped here.
+        /// </summary>
+        public static void Close(User.ClientMainForm mf)
+        {
+            IXLARIA.TGU.EXITAPP = true;
+            mf.Stop();
+            mf.Close();
+            IXLARIA.TGU.EXITAPP = false;
+            ((System.Timers.Timer)typeof(User.ClientMainForm).GetField("PORTTMR", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(mf)).Stop();
+        }
+
+        private static System.Windows.Forms.Control ui;
+
+        /// <summary>
+        /// Runs a test body that uses the program's windows on the one UI thread that all such
+        /// tests share, as the program has one, and passes on its failure. (Mono's Windows Forms
+        /// hands awaited work back to the first UI thread, so a second one would wait forever.)
         /// </summary>
         public static void OnUIThread(Action body)
         {
+            if (ui == null)
+            {
+                var ready = new System.Threading.ManualResetEventSlim();
+                var t = new System.Threading.Thread(() =>
+                {
+                    ui = new System.Windows.Forms.Control();
+                    IntPtr handle = ui.Handle;
+                    ready.Set();
+                    System.Windows.Forms.Application.Run();
+                }) { IsBackground = true };
+                t.SetApartmentState(System.Threading.ApartmentState.STA);
+                t.Start();
+                ready.Wait();
+            }
             Exception failure = null;
-            var t = new System.Threading.Thread(() => { try { body(); } catch (Exception e) { failure = e; } });
-            t.SetApartmentState(System.Threading.ApartmentState.STA);
-            t.Start();
-            if (!t.Join(TimeSpan.FromMinutes(2))) throw new TimeoutException();
+            IAsyncResult run = ui.BeginInvoke(new Action(() => { try { body(); } catch (Exception e) { failure = e; } }));
+            if (!run.AsyncWaitHandle.WaitOne(TimeSpan.FromMinutes(2))) throw new TimeoutException();
             if (failure != null) throw new Exception(failure.Message, failure);
         }
     }
