@@ -1119,7 +1119,7 @@ namespace User
         /// <summary>
         /// Lists the client's own folder on the teacher's FTP server and carries out each entry.
         /// </summary>
-        internal void PollFTP()
+        private void PollFTP()
         {
             if (client == null || !client.IsConnected)
             {
