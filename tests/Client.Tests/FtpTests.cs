@@ -56,7 +56,8 @@ namespace Client.Tests
             string docs = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
             string share = Path.Combine(docs, Program.programName + " 공유폴더");
             string cloud = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "cloudplatform");
-            bool cloudExisted = Directory.Exists(cloud);
+            string cloudBefore = cloud + "-before-test"; // a user's own folder, set aside meanwhile
+            if (Directory.Exists(cloud)) Directory.Move(cloud, cloudBefore);
             Directory.CreateDirectory(Path.Combine(share, "보낼파일"));
             File.WriteAllText(Path.Combine(share, "보낼파일", "b.txt"), "숙제");
             Directory.CreateDirectory(cloud);
@@ -133,7 +134,8 @@ namespace Client.Tests
             {
                 ftp.Kill();
                 Directory.Delete(share, true);
-                if (!cloudExisted) Directory.Delete(cloud, true);
+                Directory.Delete(cloud, true);
+                if (Directory.Exists(cloudBefore)) Directory.Move(cloudBefore, cloud);
                 ClientMainForm.socketConnectionType = "";
             }
         }
