@@ -129,7 +129,7 @@ namespace IXLARIA
         {
             try
             {
-                using (RegistryKey rk = Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Internet Settings"))
+                using (RegistryKey rk = Registry.CurrentUser.CreateSubKey(TGU.INETKEY))
                 {
                     rk.DeleteValue("ProxyServer", false);
                 }
@@ -144,7 +144,7 @@ namespace IXLARIA
         {
             try
             {
-                using (RegistryKey rk = Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run"))
+                using (RegistryKey rk = Registry.CurrentUser.CreateSubKey(TGU.RUNKEY))
                 {
                     rk.DeleteValue(Path.GetFileNameWithoutExtension(Program.programExeNameCloud), false);
                 }

@@ -23,8 +23,8 @@ namespace IXLARIA
             WM_HOTKEY_QUIT = 0x7001,
         }
 
-        private const string RUNKEY = @"Software\Microsoft\Windows\CurrentVersion\Run";
-        private const string INETKEY = @"Software\Microsoft\Windows\CurrentVersion\Internet Settings";
+        internal const string RUNKEY = @"Software\Microsoft\Windows\CurrentVersion\Run";
+        internal const string INETKEY = @"Software\Microsoft\Windows\CurrentVersion\Internet Settings";
 
         [DllImport("user32.dll")]
         private static extern bool UnregisterHotKey(IntPtr hWnd, int id);
