@@ -63,11 +63,11 @@ namespace Client.Tests
                         udp.Send(ba, ba.Length, new IPEndPoint(IPAddress.Loopback, ClientMainForm.BDPORT));
                     }
                 }
-                Assert.True(FtpTests.PumpUntil(() => ClientMainForm.receivedMessages.Count == 2 && ClientMainForm.receivedMessages[0].Item1.Contains("1111"), 10));
+                Assert.True(Setup.PumpUntil(() => ClientMainForm.receivedMessages.Count == 2 && ClientMainForm.receivedMessages[0].Item1.Contains("1111"), 10));
 
                 var br = new BroadCastReceive();
                 br.Show();
-                FtpTests.PumpUntil(() => false, 1);
+                Setup.PumpUntil(() => false, 1);
                 var lv = (ListView)typeof(BroadCastReceive).GetField("LV_BD", Private).GetValue(br);
                 Assert.Equal(new[] { "과학실", "음악실" }, lv.Items.Cast<ListViewItem>().Select(i => i.Text));
 

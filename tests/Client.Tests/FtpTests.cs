@@ -29,18 +29,6 @@ namespace Client.Tests
             throw new Exception("FTP stand-in did not start");
         }
 
-        internal static bool PumpUntil(Func<bool> done, int seconds)
-        {
-            var sw = Stopwatch.StartNew();
-            while (sw.Elapsed.TotalSeconds < seconds)
-            {
-                if (done()) return true;
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(50);
-            }
-            return done();
-        }
-
         [Fact]
         public void ThePollerCarriesOutTheTeachersEntriesAndUpdates()
         {
@@ -90,7 +78,7 @@ namespace Client.Tests
                 string got = Path.Combine(share, "받은파일", "a.txt");
                 string sent = Path.Combine(root, "f", "r", ID + "@" + PASS + "_b.txt");
                 string tbin = Path.Combine(cloud, "t.bin");
-                PumpUntil(() => File.Exists(got) && mbx.Text.Contains("선생님 말씀")
+                Setup.PumpUntil(() => File.Exists(got) && mbx.Text.Contains("선생님 말씀")
                     && TGClient.SCRLOCK && ClientMainForm.internetLocked, 30);
                 Assert.True(File.Exists(got), "fs");
                 Assert.Contains("선생님 말씀", mbx.Text);
@@ -98,7 +86,7 @@ namespace Client.Tests
                 Assert.True(ClientMainForm.internetLocked, "id");
                 Assert.False(File.Exists(Path.Combine(home, "temp", "new.txt")), "same hash: nothing downloaded");
                 Assert.Equal("받은 내용", File.ReadAllText(got));
-                Assert.True(PumpUntil(() => File.Exists(Path.Combine(folder, "sd1")) && File.Exists(Path.Combine(folder, "id1"))
+                Assert.True(Setup.PumpUntil(() => File.Exists(Path.Combine(folder, "sd1")) && File.Exists(Path.Combine(folder, "id1"))
                     && !File.Exists(Path.Combine(folder, "cs", "1")), 10));
                 Assert.True(mf.IsFTPClientConnected().Result);
                 ClientMainForm.receivedMessages.Add(Tuple.Create("x@1@과학실@127.0.0.1", "ftp"));
@@ -108,26 +96,26 @@ namespace Client.Tests
                 ClientMainForm.receivedMessages.Clear();
 
                 File.WriteAllText(Path.Combine(folder, "fr"), "");
-                Assert.True(PumpUntil(() => File.Exists(sent) && File.Exists(Path.Combine(folder, "fr1")), 30), "fr");
+                Assert.True(Setup.PumpUntil(() => File.Exists(sent) && File.Exists(Path.Combine(folder, "fr1")), 30), "fr");
                 Assert.Equal("숙제", File.ReadAllText(sent));
 
                 Directory.CreateDirectory(Path.Combine(folder, "to"));
                 File.WriteAllText(Path.Combine(folder, "to", ClientMainForm.ConvertToBase64("https://example.org/page")), "");
-                Assert.True(PumpUntil(() => File.Exists(tbin), 10), "to");
+                Assert.True(Setup.PumpUntil(() => File.Exists(tbin), 10), "to");
                 Assert.Equal("https://example.org/page", File.ReadAllText(tbin).Trim());
 
                 var chat = System.Threading.Tasks.Task.Run(() => mf.SendChatMessage("질문 있어요"));
-                Assert.True(PumpUntil(() => chat.IsCompleted, 30) && chat.Result, "chat");
+                Assert.True(Setup.PumpUntil(() => chat.IsCompleted, 30) && chat.Result, "chat");
                 Assert.Equal("질문 있어요", File.ReadAllText(Path.Combine(folder, "cc", "1")));
 
                 File.Delete(Path.Combine(share, "보낼파일", "b.txt"));
                 File.WriteAllText(Path.Combine(folder, "fr"), "");
-                Assert.True(PumpUntil(() => WinFormsApp17.NotificationForm.LastMessage.Contains("[보낼파일] 폴더에 파일이 없습니다"), 10));
+                Assert.True(Setup.PumpUntil(() => WinFormsApp17.NotificationForm.LastMessage.Contains("[보낼파일] 폴더에 파일이 없습니다"), 10));
 
                 File.WriteAllText(Path.Combine(root, "u", "i.txt"), "newhash;;");
                 mf.Stop();
                 mf.Run();
-                Assert.True(PumpUntil(() => File.Exists(Path.Combine(home, "temp", "new.txt")), 10), "update");
+                Assert.True(Setup.PumpUntil(() => File.Exists(Path.Combine(home, "temp", "new.txt")), 10), "update");
                 Setup.Close(mf);
             }
             finally

@@ -33,6 +33,21 @@ namespace Client.Tests
             ((System.Timers.Timer)typeof(User.ClientMainForm).GetField("PORTTMR", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(mf)).Stop();
         }
 
+        /// <summary>
+        /// Lets the UI thread's messages run until done holds or the seconds pass; gives done.
+        /// </summary>
+        public static bool PumpUntil(Func<bool> done, int seconds)
+        {
+            var sw = System.Diagnostics.Stopwatch.StartNew();
+            while (sw.Elapsed.TotalSeconds < seconds)
+            {
+                if (done()) return true;
+                System.Windows.Forms.Application.DoEvents();
+                System.Threading.Thread.Sleep(50);
+            }
+            return done();
+        }
+
         private static System.Windows.Forms.Control ui;
 
         /// <summary>

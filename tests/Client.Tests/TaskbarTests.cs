@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using User;
@@ -30,12 +29,7 @@ namespace Client.Tests
                     var label = (Label)typeof(TaskbarForm).GetField("label", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(strip);
                     void Expect(string text, double opacity)
                     {
-                        DateTime end = DateTime.Now.AddSeconds(10);
-                        while ((label.Text != text || strip.Opacity != opacity) && DateTime.Now < end)
-                        {
-                            Application.DoEvents();
-                            Thread.Sleep(50);
-                        }
+                        Setup.PumpUntil(() => label.Text == text && strip.Opacity == opacity, 10);
                         Assert.Equal((text, opacity), (label.Text, strip.Opacity));
                     }
 
