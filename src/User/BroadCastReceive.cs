@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 
 using System.Collections.Generic;
 
@@ -134,7 +134,6 @@ namespace User
                                 this.Close();
 
                             }
-                            this.Close();
                         }
                     }
 
@@ -436,7 +435,6 @@ namespace User
                                 this.Close();
 
                             }
-                            this.Close();
                         }
                     }
                 }
@@ -605,7 +603,7 @@ namespace User
             {
                 try
                 {
-                    str_ip = (string)LV_BD.SelectedItems[0].Tag;
+                    str_ip = LV_BD.SelectedItems[0].Tag.ToString().Split('@')[0];
                     str_item = LV_BD.SelectedItems[0].Text;
                     string[] lines = File.ReadAllLines(Program.serveraddrPath);
 
@@ -636,7 +634,7 @@ namespace User
                     return;
                 }
 
-                str_ip = (string)LV_BD.SelectedItems[0].Tag;
+                str_ip = LV_BD.SelectedItems[0].Tag.ToString().Split('@')[0];
                 String str_item = LV_BD.SelectedItems[0].Text;
                 string[] lines = File.ReadAllLines(Program.serveraddrPath);
 
@@ -748,6 +746,7 @@ namespace User
 
             DialogResult dr = form.ShowDialog();
             value = textBox.Text;
+            form.Dispose();
 
             return dr;
         }

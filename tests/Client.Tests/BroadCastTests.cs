@@ -85,5 +85,29 @@ namespace Client.Tests
                 Setup.Close(mf);
             });
         }
+
+        [Fact]
+        public void InClassroomNameModeAnotherClassLeavesTheListOpenAndTheChosenAddressIsSavedAlone()
+        {
+            Setup.OnUIThread(() =>
+            {
+                Setup.Folder("", "", "과학실", "", "7", "홍길동");
+                ClientMainForm.receivedMessages.Clear();
+                ClientMainForm.receivedMessages.Add(System.Tuple.Create("x@@음악실@127.0.0.1", ""));
+                ClientMainForm.receivedMessages.Add(System.Tuple.Create("x@1111@1학년3반@127.0.0.2", ""));
+                var br = new BroadCastReceive();
+                br.Show();
+                Setup.PumpUntil(() => false, 1);
+                var lv = (ListView)typeof(BroadCastReceive).GetField("LV_BD", Private).GetValue(br);
+                Assert.True(br.Visible);
+                Assert.Equal(new[] { "음악실" }, lv.Items.Cast<ListViewItem>().Select(i => i.Text));
+
+                lv.Items[0].Selected = true;
+                Assert.Equal("", Choose(br, ""));
+                Assert.Equal("127.0.0.1", File.ReadAllLines(Program.serveraddrPath)[0]);
+                ClientMainForm.receivedMessages.Clear();
+                CmdLogin.CLASSIMSINAME = "";
+            });
+        }
     }
 }
