@@ -235,17 +235,18 @@ namespace User
 
         private void LockShowChatMsg(bool send, string msg)
         {
-            lock (CHATLOCK)
+            // The lock is taken on the window's thread only: held while waiting for that thread,
+            // it would stop a received line that the thread is showing meanwhile.
+            if (InvokeRequired)
             {
-                if (InvokeRequired)
+                this.Invoke((MethodInvoker)delegate
                 {
-                    this.Invoke((MethodInvoker)delegate
-                    {
-                        ShowChatMsg(send, msg);
-                        Visible = true;
-                    });
-                }
-                else
+                    LockShowChatMsg(send, msg);
+                });
+            }
+            else
+            {
+                lock (CHATLOCK)
                 {
                     ShowChatMsg(send, msg);
                     Visible = true;

@@ -1,6 +1,11 @@
+using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
 using IXLARIA;
+using User;
 using Xunit;
 
 namespace Client.Tests
@@ -39,6 +44,44 @@ namespace Client.Tests
             Assert.False(Assert.IsType<CmdState>(o).INETLOCK || User.ClientMainForm.internetLocked);
             sk.Close();
             server.Close();
+        }
+
+        [Fact]
+        public void ALineSentWhileTheWindowShowsAReceivedOneReachesTheTeacher()
+        {
+            Setup.OnUIThread(() =>
+            {
+                Setup.Folder("127.0.0.1", "", "3", "2", "7", "홍길동");
+                var l = new TcpListener(IPAddress.Loopback, TGSocket.DEFAULTPORT);
+                l.Start();
+                var mf = new ClientMainForm();
+                Assert.True(mf.SK.ConnectLogin());
+                var server = new TGSocket(l.AcceptSocket());
+                l.Stop();
+                Assert.True(server.ReadCmd(out byte cmd, out CmdData o));
+                const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+                var mbx = (RichTextBox)typeof(ChatForm).GetField("MBX", Private).GetValue(mf.CF);
+                mf.CF.Show();
+                ((TextBox)typeof(ChatForm).GetField("CINPUT", Private).GetValue(mf.CF)).Text = "질문 있어요";
+
+                // The send path waits for the window, which then shows a received line while the
+                // send path goes on to show the sent one.
+                typeof(ChatForm).GetMethod("BTN_SEND_Click", Private).Invoke(mf.CF, new object[] { null, EventArgs.Empty });
+                Thread.Sleep(300);
+                mf.CF.BeginInvoke(new Action(() => { Thread.Sleep(500); mf.CF.Invoke_ShowChatMsg("선생님 말씀"); }));
+                Assert.True(Setup.PumpUntil(() => mbx.Text.Contains("질문 있어요") && mbx.Text.Contains("선생님 말씀"), 5));
+                Assert.True(server.ReadCmd(out cmd, out o));
+                Assert.Equal("질문 있어요", Assert.IsType<CmdString>(o).S);
+
+                mf.Show();
+                mf.Close(); // the close box only hides the window; the program stays connected
+                Setup.PumpUntil(() => false, 1);
+                Assert.False(mf.IsDisposed, "disposed");
+                Assert.False(mf.Visible, "visible");
+                Assert.True(mf.SK.Connected());
+                server.Close();
+                Setup.Close(mf);
+            });
         }
 
         [Fact]
