@@ -170,7 +170,7 @@ namespace User
             {
                 exeName = Path.GetFileNameWithoutExtension(Client.Program.programUpdatorName) + ".exe"; 
             }
-            string updaterPath = Path.Combine(Client.Program.programPathStudent, Client.Program.programUpdatorName);
+            string updaterPath = Path.Combine(Client.Program.programPathStudent, exeName);
 
             try
             {
@@ -911,8 +911,8 @@ namespace User
                                             {
                                                 lines.Add(content);  // URL 추가
                                                 File.WriteAllLines(tpath, lines);  // 파일에 다시 쓰기
-                                                fileProcessed = true;
                                             }
+                                            fileProcessed = true;
                                         }
                                         catch (Exception ex)
                                         {

@@ -99,9 +99,15 @@ namespace Client.Tests
                 Assert.True(Setup.PumpUntil(() => File.Exists(sent) && File.Exists(Path.Combine(folder, "fr1")), 30), "fr");
                 Assert.Equal("숙제", File.ReadAllText(sent));
 
-                Directory.CreateDirectory(Path.Combine(folder, "to"));
-                File.WriteAllText(Path.Combine(folder, "to", ClientMainForm.ConvertToBase64("https://example.org/page")), "");
+                string to = Path.Combine(folder, "to"), page = Path.Combine(to, ClientMainForm.ConvertToBase64("https://example.org/page"));
+                Directory.CreateDirectory(to);
+                File.WriteAllText(page, "");
                 Assert.True(Setup.PumpUntil(() => File.Exists(tbin), 10), "to");
+                Assert.Equal("https://example.org/page", File.ReadAllText(tbin).Trim());
+                Assert.True(Setup.PumpUntil(() => !Directory.Exists(to), 10), "to: emptied folder removed");
+                Directory.CreateDirectory(to);
+                File.WriteAllText(page, ""); // the same page again: already listed, the entry still goes
+                Assert.True(Setup.PumpUntil(() => !File.Exists(page), 10), "to again");
                 Assert.Equal("https://example.org/page", File.ReadAllText(tbin).Trim());
 
                 var chat = System.Threading.Tasks.Task.Run(() => mf.SendChatMessage("질문 있어요"));
