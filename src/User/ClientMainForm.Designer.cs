@@ -230,7 +230,7 @@ namespace User
             RegistryKey user = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("SOFTWARE").CreateSubKey("CloudHub");
             string data2 = Convert.ToString(user.GetValue("Hub_Number"));
             string hubnum = data2.Substring(data2.LastIndexOf('_') + 1);
-            hubnum = hubnum.Substring(0, hubnum.IndexOf('\\'));
+            hubnum = hubnum.Split('\\')[0];
             user.Close();
 
             user = Microsoft.Win32.Registry.LocalMachine.CreateSubKey("SOFTWARE").CreateSubKey("CloudHub");
@@ -492,8 +492,9 @@ namespace User
 
                     NFIMenu.Items.Add(new global::System.Windows.Forms.ToolStripSeparator());
 
-                    RegistryKey user = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software").CreateSubKey("clfplatform");
+                    RegistryKey user = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\clfplatform");
                     string data = (string)user.GetValue("user", "1");
+                    user.Close();
 
                     if (data == "1") //사용용도가1일때는 사용자 정보 변환
                     {
@@ -516,7 +517,7 @@ namespace User
                     global::System.Windows.Forms.ContextMenuStrip NFIMenu = new global::System.Windows.Forms.ContextMenuStrip();
                     if (System.Environment.UserName.ToLower() == "administrator")
                     {
-                        RegistryKey a = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Services").CreateSubKey("MUTENX_SERVICE");
+                        RegistryKey a = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Services\MUTENX_SERVICE");
                         string b = System.Convert.ToString(a.GetValue("Start"));
 
                         bool ST = false;
@@ -630,8 +631,9 @@ namespace User
 
                 NFIMenu.Items.Add(new global::System.Windows.Forms.ToolStripSeparator());
 
-                RegistryKey user = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software").CreateSubKey("clfplatform");
+                RegistryKey user = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\clfplatform");
                 string data = (string)user.GetValue("user", "1");
+                user.Close();
 
                 if (data == "1") //사용용도가1일때는 사용자 정보 변환
                 {
@@ -656,7 +658,7 @@ namespace User
                 global::System.Windows.Forms.ContextMenuStrip NFIMenu = new global::System.Windows.Forms.ContextMenuStrip();
                 if (System.Environment.UserName.ToLower() == "administrator")
                 {
-                    RegistryKey a = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Services").CreateSubKey("MUTENX_SERVICE");
+                    RegistryKey a = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Services\MUTENX_SERVICE");
                     string b = System.Convert.ToString(a.GetValue("Start"));
 
                     bool ST = false;

@@ -1,5 +1,10 @@
+using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using IXLARIA;
+using Microsoft.Win32;
 using Xunit;
 
 namespace Client.Tests
@@ -15,6 +20,26 @@ namespace Client.Tests
             Assert.True(TGU.IsRegARun(true));
             Assert.True(TGU.RegARun(true, false));
             Assert.False(TGU.IsRegARun(true));
+        }
+
+        [Fact]
+        public void AutoMappingSavesTheHubNumberAndOpensTheMappingWindow()
+        {
+            Setup.OnUIThread(() =>
+            {
+                Setup.Folder("", "", "3", "2", "7", "홍길동");
+                var mf = new User.ClientMainForm();
+                foreach (string hub in new[] { null, "USB_HUB_7" })
+                {
+                    Registry.CurrentUser.DeleteSubKeyTree(@"SOFTWARE\CloudHub", false);
+                    if (hub != null) Registry.CurrentUser.CreateSubKey(@"SOFTWARE\CloudHub").SetValue("Hub_Number", hub);
+                    typeof(User.ClientMainForm).GetMethod("Auto_setup1_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(mf, new object[] { null, EventArgs.Empty });
+                    Assert.Equal(hub == null ? "" : "7", Registry.LocalMachine.OpenSubKey(@"SOFTWARE\CloudHub").GetValue("Hub_Number"));
+                    Assert.Single(Application.OpenForms.OfType<AutoMapInfo>()).Close();
+                }
+                Registry.CurrentUser.DeleteSubKeyTree(@"SOFTWARE\CloudHub", false);
+                Setup.Close(mf);
+            });
         }
 
         [Fact]
