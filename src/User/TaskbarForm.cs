@@ -403,12 +403,14 @@ namespace User
                     {
                         var sourceImage = GetImage("internet");
 
+                        pictureBox.Image?.Dispose();
                         pictureBox.Image = ResizeImage(sourceImage, pictureBox.Width, pictureBox.Height);
                     }
                     else
                     {
                         var sourceImage = GetImage("internet");
 
+                        pictureBox.Image?.Dispose();
                         pictureBox.Image = ResizeImage(sourceImage, pictureBox.Width, pictureBox.Height);
                     }
 
@@ -571,12 +573,14 @@ namespace User
 
                                     var sourceImage = GetImage("server");
 
+                                    pictureBox.Image?.Dispose();
                                     pictureBox.Image = ResizeImage(sourceImage, pictureBox.Width, pictureBox.Height);
                                 }
                                 else
                                 {
                                     var sourceImage = GetImage("windows");
 
+                                    pictureBox.Image?.Dispose();
                                     pictureBox.Image = ResizeImage(sourceImage, pictureBox.Width, pictureBox.Height);
                                 }
                             }
