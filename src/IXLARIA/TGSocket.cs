@@ -19,6 +19,10 @@ namespace IXLARIA
 
         public const int DEFAULTPORT = 20211;
 
+        // The largest body a frame may announce (a full screen image fits); a larger length is
+        // refused as a broken frame instead of being allocated.
+        public const uint MAXCMDSIZE = 64 * 1024 * 1024;
+
         //////////////////////////////////
         // Common I/O
 
@@ -160,6 +164,10 @@ namespace IXLARIA
                                     {
                                         cmd = data[4];
                                         uint sz = CmdData.cmddata_getUInt(data, 0);
+                                        if (sz > MAXCMDSIZE)
+                                        {
+                                            return false;
+                                        }
 
                                         size = (int)sz;
 
@@ -324,19 +332,16 @@ namespace IXLARIA
             {
                 if (SOCKET != null)
                 {
-                    if (SOCKET.Connected)
-                    {
-                        SOCKET.Close();
-                    }
+                    SOCKET.Close();
                 }
-
-                SOCKET = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 
                 IPAddress ip = GetIPAddress(host);
                 if (ip == null)
                 {
                     return false;
                 }
+
+                SOCKET = new Socket(ip.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
 
                 SOCKET.Connect(new System.Net.IPEndPoint(ip, port));
 
@@ -507,14 +512,7 @@ namespace IXLARIA
                     size2 = sk.Receive(data, offset, end - offset, SocketFlags.None);
                     if (size2 < 1)
                     {
-                        if (sk.Connected)
-                        {
-                            continue;   // retry
-                        }
-                        else
-                        {
-                            break;
-                        }
+                        break;  // the peer closed the connection
                     }
 
                     offset += size2;
@@ -681,7 +679,11 @@ namespace IXLARIA
             {
                 size = CmdData.cmddata_getUInt(rbuf, 0);
 
-                if (size == 0)
+                if (size > MAXCMDSIZE)
+                {
+                    throw new InvalidDataException();
+                }
+                else if (size == 0)
                 {
                     cmd = cmd2;
                     return true;
@@ -704,9 +706,6 @@ namespace IXLARIA
             if (!Read(rbuf, 0, (int)size))
             {
                 cmd = 0;
-                SOCKET.Close();
-
-                OnReadError();
 
                 return false;
             }
@@ -923,28 +922,31 @@ namespace IXLARIA
                 b = false;
             }
 
-            if (!b)
-            {   // error
-                SENDP.Clear();
-
-                sk.Close();
-
-                OnSendError();
-                return;
-            }
-
-            SENDP.offset += count;
-
-            if (SENDP.offset < SENDP.offset2)
-            {   // 이어서 보낸다.
-                BeginSend(sk);
-                return;
-            }
-
-            SENDP.ClearCur();
-            if (SENDP.Load())
+            lock (SENDP)
             {
-                BeginSend(sk);
+                if (!b)
+                {   // error
+                    SENDP.Clear();
+
+                    sk.Close();
+
+                    OnSendError();
+                    return;
+                }
+
+                SENDP.offset += count;
+
+                if (SENDP.offset < SENDP.offset2)
+                {   // 이어서 보낸다.
+                    BeginSend(sk);
+                    return;
+                }
+
+                SENDP.ClearCur();
+                if (SENDP.Load())
+                {
+                    BeginSend(sk);
+                }
             }
         }
 
@@ -977,18 +979,23 @@ namespace IXLARIA
                 // 18/12/24(월) v1.0.2: checksum
                 Checksum(wbuf, false);
 
-                if (!Send(wbuf, false))
+                // One command at a time: the queue is shared with the send callback, and a
+                // command's head and body must not be split by another's.
+                lock (SENDP)
                 {
-                    return false;
-                }
+                    if (!Send(wbuf, false))
+                    {
+                        return false;
+                    }
 
-                if (data != null)
-                {
-                    return Send(data, false);
-                }
-                else
-                {
-                    return true;
+                    if (data != null)
+                    {
+                        return Send(data, false);
+                    }
+                    else
+                    {
+                        return true;
+                    }
                 }
             }
             catch (Exception e)

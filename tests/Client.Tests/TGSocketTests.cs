@@ -1,5 +1,7 @@
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading.Tasks;
 using IXLARIA;
 using Xunit;
 
@@ -45,6 +47,46 @@ namespace Client.Tests
             c.SOCKET.Send(head);
             Assert.False(s.ReadCmd(out byte cmd, out CmdData o));
             Assert.Equal(0, cmd);
+            c.Close();
+            s.Close();
+        }
+
+        [Fact]
+        public async Task AnOversizedLengthOrAClosedPeerEndsTheRead()
+        {
+            byte[] head = { 0, 0, 0, 0x40, IxlaRiaType.HC_GETSTATE, 0 }; // a 1 GiB body
+            TGSocket.Checksum(head, false);
+
+            var (c, s) = Pair();
+            c.SOCKET.Send(head);
+            var read = Task.Run(() => s.ReadCmd(out byte cmd, out CmdData o));
+            Assert.Same(read, await Task.WhenAny(read, Task.Delay(5000))); // blocking read of an oversized length
+            Assert.False(await read);
+            c.Close();
+
+            (c, s) = Pair();
+            Assert.True(s.BeginReceive());
+            c.SOCKET.Send(head);
+            c.SOCKET.ReceiveTimeout = 5000;
+            Assert.Equal(0, c.SOCKET.Receive(new byte[1])); // the receiver closed the connection
+            c.Close();
+
+            (c, s) = Pair();
+            read = Task.Run(() => s.ReadCmd(out byte cmd, out CmdData o));
+            c.Close();
+            Assert.Same(read, await Task.WhenAny(read, Task.Delay(5000))); // blocking read when the peer closes
+            Assert.False(await read);
+        }
+
+        [Fact]
+        public void CommandsSentFromSeveralThreadsArriveWhole()
+        {
+            var (c, s) = Pair();
+            Parallel.For(0, 400, new ParallelOptions { MaxDegreeOfParallelism = 8 }, i => Assert.True(c.SendCmd(IxlaRiaType.HC_SENDCHATMSG, new CmdString("줄 " + i))));
+            s.TMOUTSTOP = true;
+            s.SetTimeout(5000, 5000);
+            var got = Enumerable.Range(0, 400).Select(i => s.ReadCmd(out byte cmd, out CmdData o) ? (o as CmdString)?.S : null).ToList();
+            Assert.Equal(Enumerable.Range(0, 400).Select(i => "줄 " + i).OrderBy(x => x), got.OrderBy(x => x));
             c.Close();
             s.Close();
         }
