@@ -39,7 +39,10 @@ namespace IXLARIA
             };
 
             process.Start();
-            await Task.Run(() => process.WaitForExit());
+            // The output is read to its end, or a command that writes more than the pipe holds
+            // would wait forever for a reader.
+            await Task.Run(() => { process.StandardOutput.ReadToEnd(); process.WaitForExit(); });
+            process.Dispose();
         }
 
         /// <summary>
@@ -63,7 +66,10 @@ namespace IXLARIA
             };
 
             process.Start();
-            await Task.Run(() => process.WaitForExit());
+            // The output is read to its end, or a command that writes more than the pipe holds
+            // would wait forever for a reader.
+            await Task.Run(() => { process.StandardOutput.ReadToEnd(); process.WaitForExit(); });
+            process.Dispose();
         }
 
         private async Task Delay(int milliseconds)
@@ -197,6 +203,7 @@ namespace IXLARIA
                     {
                         regKey = Registry.LocalMachine.CreateSubKey("SYSTEM\\CurrentControlSet\\Control\\Video\\" + varId + "\\0000");
                         regKey.DeleteValue("00" + mtxk_terminal + "_mtxk_terminal");
+                        regKey.Close();
                     }
                 }
 
@@ -232,6 +239,7 @@ namespace IXLARIA
                         regKey = Registry.LocalMachine.CreateSubKey("SYSTEM\\CurrentControlSet\\Control\\Video\\" + varId + "\\0000");
                         regKey.SetValue("000" + d + "_mtxk_terminal", f, RegistryValueKind.DWord);
                     }
+                    regKey.Close();
                 }
 
                 string rootPath = @"SYSTEM\CurrentControlSet\Control\Class";
@@ -317,13 +325,13 @@ namespace IXLARIA
 
                         // The station must be enumerated under VID_3080&PID_2002 for its
                         // LocationInformation to be found.
-                        regKey2 = Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Enum\USB\VID_3080&PID_2002").CreateSubKey(USBDeviceId);
-                        string USBCOMInfo = Convert.ToString(regKey2.GetValue("LocationInformation"));
-                        regKey2.Close();
+                        regKey2 = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Enum\USB\VID_3080&PID_2002\" + USBDeviceId);
+                        string USBCOMInfo = Convert.ToString(regKey2?.GetValue("LocationInformation"));
+                        regKey2?.Close();
 
                         string exMtDevID = USBDeviceId;
 
-                        regKey2 = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\OSBASE\iDisplay").CreateSubKey("DeviceMap");
+                        regKey2 = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\OSBASE\iDisplay\DeviceMap");
                         string USBVIDPID = Convert.ToString(regKey2.GetValue("USBVID_3080PID_2002" + USBDeviceId));
                         regKey2.Close();
 
@@ -338,6 +346,7 @@ namespace IXLARIA
                         p2.Start();
                         // Hub_Number is read only after this process has exited.
                         p2.WaitForExit();
+                        p2.Dispose();
 
                         regKey2 = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\CloudHub");
                         USBDeviceId = Convert.ToString(regKey2.GetValue("Hub_Number"));
