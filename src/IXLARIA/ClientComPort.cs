@@ -55,8 +55,10 @@ namespace IXLARIA
                         deviceID = deviceID.Substring(deviceID.IndexOf('\\') + 1);
                         string IDw = deviceID.Substring(0, deviceID.LastIndexOf('&'));
 
-                        deviceID = deviceID.Substring(0, deviceID.LastIndexOf('I') + 1);
-                        string IDwa = Right(deviceID, 8);
+                        // As in ComPort(): for VID_0403&PID_6001 the serial key is the first 8
+                        // characters after the last '&', once the trailing backslash segment is cut off.
+                        deviceID = IDw == "VID_0403&PID_6001" ? deviceID.Substring(0, deviceID.LastIndexOf('\\')) : deviceID.Substring(0, deviceID.LastIndexOf('I') + 1);
+                        string IDwa = IDw == "VID_0403&PID_6001" ? Left(deviceID.Substring(deviceID.LastIndexOf('&') + 1), 8) : Right(deviceID, 8);
                         // Unlike ComPort(), this path has no try. A missing Enum key throws
                         // NullReferenceException and ends the whole scan.
                         reg = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Enum\USB\" + IDw).OpenSubKey(IDwa);
@@ -72,11 +74,11 @@ namespace IXLARIA
 
                         foreach(var key in subKeys)
                         {
-                            reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat").OpenSubKey(key);
+                            reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat\" + key);
                             string ComPorHub = Convert.ToString(reg.GetValue("ComPorHub"));
                             reg.Close();
 
-                            reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat").OpenSubKey(key);
+                            reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat\" + key);
                             string MotherHubPort = Convert.ToString(reg.GetValue("MotherHubPort"));
                             reg.Close();
 
@@ -85,7 +87,7 @@ namespace IXLARIA
                                 // Writing STComport needs write access to HKLM. The try swallows
                                 // only a failing SetValue; a seat key that cannot be opened for
                                 // writing still throws here.
-                                reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat", true).OpenSubKey(key, true);
+                                reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat\" + key, true);
                                 try { reg.SetValue("STComport", _comport); } catch { }
                                 reg.Close();
                             }
@@ -101,7 +103,7 @@ namespace IXLARIA
                         PIDw = PIDw.Substring(0, PIDw.LastIndexOf('\\'));
                         PIDw = PIDw.Substring(0, PIDw.LastIndexOf('&'));
 
-                        RegistryKey regv = RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, RegistryView.Registry64).OpenSubKey(@"SYSTEM\CurrentControlSet\Enum\" + PIDw, false);
+                        using (RegistryKey regv = RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, RegistryView.Registry64).OpenSubKey(@"SYSTEM\CurrentControlSet\Enum\" + PIDw, false))
                         foreach (string subKeyNames in regv.GetSubKeyNames())
                         {
                             reg = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Enum\" + PIDw).OpenSubKey(subKeyNames);
@@ -123,17 +125,17 @@ namespace IXLARIA
 
                         foreach (var key in subKeys)
                         {
-                            reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat").OpenSubKey(key);
+                            reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat\" + key);
                             string ComPorHub = Convert.ToString(reg.GetValue("ComPorHub"));
                             reg.Close();
 
-                            reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat").OpenSubKey(key);
+                            reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat\" + key);
                             string MotherHubPort = Convert.ToString(reg.GetValue("MotherHubPort"));
                             reg.Close();
 
-                            if (ComPorHub == ChildMotherHubInformation || MotherHubPort == ChildMotherHubInformation)
+                            if (ChildMotherHubInformation != "" && (ComPorHub == ChildMotherHubInformation || MotherHubPort == ChildMotherHubInformation))
                             {
-                                reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat", true).OpenSubKey(key, true);
+                                reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat\" + key, true);
                                 try { reg.SetValue("STComport", _comport); } catch { }
                                 reg.Close();
                             }
@@ -151,7 +153,7 @@ namespace IXLARIA
                         PIDw = PropertyValue.ToString().Substring(0, PropertyValue.ToString().LastIndexOf('\\'));
                         PIDw = PIDw.Substring(0, PIDw.LastIndexOf('&'));
 
-                        RegistryKey regv = RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, RegistryView.Registry64).OpenSubKey(@"SYSTEM\CurrentControlSet\Enum\" + PIDw, false);
+                        using (RegistryKey regv = RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, RegistryView.Registry64).OpenSubKey(@"SYSTEM\CurrentControlSet\Enum\" + PIDw, false))
                         foreach (string subKeyName in regv.GetSubKeyNames())
                         {
                             reg = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Enum\" + PIDw).OpenSubKey(subKeyName);
@@ -173,17 +175,17 @@ namespace IXLARIA
 
                         foreach (var key in subKeys)
                         {
-                            reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat").OpenSubKey(key);
+                            reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat\" + key);
                             string ComPorHub = Convert.ToString(reg.GetValue("ComPorHub"));
                             reg.Close();
 
-                            reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat").OpenSubKey(key);
+                            reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat\" + key);
                             string MotherHubPort = Convert.ToString(reg.GetValue("MotherHubPort"));
                             reg.Close();
 
-                            if (ComPorHub == ChildMotherHubInformation || MotherHubPort == ChildMotherHubInformation)
+                            if (ChildMotherHubInformation != "" && (ComPorHub == ChildMotherHubInformation || MotherHubPort == ChildMotherHubInformation))
                             {
-                                reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat", true).OpenSubKey(key, true);
+                                reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat\" + key, true);
                                 try { reg.SetValue("STComport", _comport); } catch { }
                                 reg.Close();
                             }
@@ -211,17 +213,17 @@ namespace IXLARIA
                         foreach (var key in subKeys)
                         {
                             
-                            reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat").OpenSubKey(key);
+                            reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat\" + key);
                             string ComPorHub = Convert.ToString(reg.GetValue("ComPorHub"));
                             reg.Close();
 
-                            reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat").OpenSubKey(key);
+                            reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat\" + key);
                             string MotherHubPort = Convert.ToString(reg.GetValue("MotherHubPort"));
                             reg.Close();
 
                             if (ComPorHub == MotherHubInformaion || MotherHubPort == MotherHubInformaion)
                             {
-                                reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat", true).OpenSubKey(key, true);
+                                reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat\" + key, true);
                                 try { reg.SetValue("STComport", _comport); } catch { }
                                 reg.Close();
                             }
@@ -243,17 +245,17 @@ namespace IXLARIA
 
                         foreach (var key in subKeys)
                         {
-                            reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat").OpenSubKey(key);
+                            reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat\" + key);
                             string ComPorHub = Convert.ToString(reg.GetValue("ComPorHub"));
                             reg.Close();
 
-                            reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat").OpenSubKey(key);
+                            reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat\" + key);
                             string MotherHubPort = Convert.ToString(reg.GetValue("MotherHubPort"));
                             reg.Close();
 
                             if (ComPorHub == MotherHubInformaion || MotherHubPort == MotherHubInformaion)
                             {
-                                reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat", true).OpenSubKey(key, true);
+                                reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat\" + key, true);
                                 try { reg.SetValue("STComport", _comport); } catch { }
                                 reg.Close();
                             }
@@ -602,7 +604,7 @@ namespace IXLARIA
                                         }
                                     }
 
-                                    if (Port == ChildMotherHubInformation || LocationInformation == ChildMotherHubInformation)
+                                    if (ChildMotherHubInformation != "" && (Port == ChildMotherHubInformation || LocationInformation == ChildMotherHubInformation))
                                     {
                                         string _comport = Propertyname.ToString().Substring(Propertyname.ToString().LastIndexOf('(') + 1);
                                         comport = _comport.ToString().Substring(0, _comport.ToString().LastIndexOf(')'));
@@ -705,7 +707,7 @@ namespace IXLARIA
                                         }
                                     }
 
-                                    if (Port == ChildMotherHubInformation || LocationInformation == ChildMotherHubInformation)
+                                    if (ChildMotherHubInformation != "" && (Port == ChildMotherHubInformation || LocationInformation == ChildMotherHubInformation))
                                     {
                                         string _comport = Propertyname.ToString().Substring(Propertyname.ToString().LastIndexOf('(') + 1);
                                         comport = _comport.ToString().Substring(0, _comport.ToString().LastIndexOf(')'));
@@ -747,7 +749,7 @@ namespace IXLARIA
                                     reg = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Enum\USB\" + PIDw).OpenSubKey(PIDa);
                                     string LocationInformationAA = Convert.ToString(reg.GetValue("LocationInformation"));
                                     string MotherHubInformaion = LocationInformationAA.Substring(LocationInformationAA.LastIndexOf('.') + 1);
-                                    
+                                    reg.Close();
                                     if (Port == MotherHubInformaion || LocationInformation == MotherHubInformaion)
                                     {
                                         string _comport = Propertyname.ToString().Substring(Propertyname.ToString().LastIndexOf('(') + 1);
