@@ -66,8 +66,6 @@ namespace IXLARIA
             };
 
             process.Start();
-            // The output is read to its end, or a command that writes more than the pipe holds
-            // would wait forever for a reader.
             await Task.Run(() => { process.StandardOutput.ReadToEnd(); process.WaitForExit(); });
             process.Dispose();
         }

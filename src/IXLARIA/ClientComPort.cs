@@ -55,10 +55,19 @@ namespace IXLARIA
                         deviceID = deviceID.Substring(deviceID.IndexOf('\\') + 1);
                         string IDw = deviceID.Substring(0, deviceID.LastIndexOf('&'));
 
-                        // As in ComPort(): for VID_0403&PID_6001 the serial key is the first 8
-                        // characters after the last '&', once the trailing backslash segment is cut off.
-                        deviceID = IDw == "VID_0403&PID_6001" ? deviceID.Substring(0, deviceID.LastIndexOf('\\')) : deviceID.Substring(0, deviceID.LastIndexOf('I') + 1);
-                        string IDwa = IDw == "VID_0403&PID_6001" ? Left(deviceID.Substring(deviceID.LastIndexOf('&') + 1), 8) : Right(deviceID, 8);
+                        string IDwa;
+                        if (IDw == "VID_0403&PID_6001")
+                        {
+                            // As in ComPort(): the serial key is the first 8 characters after the
+                            // last '&', once the trailing backslash segment is cut off.
+                            deviceID = deviceID.Substring(0, deviceID.LastIndexOf('\\'));
+                            IDwa = Left(deviceID.Substring(deviceID.LastIndexOf('&') + 1), 8);
+                        }
+                        else
+                        {
+                            deviceID = deviceID.Substring(0, deviceID.LastIndexOf('I') + 1);
+                            IDwa = Right(deviceID, 8);
+                        }
                         // Unlike ComPort(), this path has no try. A missing Enum key throws
                         // NullReferenceException and ends the whole scan.
                         reg = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Enum\USB\" + IDw).OpenSubKey(IDwa);

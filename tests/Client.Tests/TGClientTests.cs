@@ -12,6 +12,24 @@ namespace Client.Tests
 {
     public class TGClientTests
     {
+        /// <summary>
+        /// Listens as the teacher, lets sk log in, and gives the teacher's side of the connection.
+        /// </summary>
+        static TGSocket LogIn(TGClient sk)
+        {
+            var l = new TcpListener(IPAddress.Loopback, TGSocket.DEFAULTPORT);
+            l.Start();
+            try
+            {
+                Assert.True(sk.ConnectLogin());
+                return new TGSocket(l.AcceptSocket());
+            }
+            finally
+            {
+                l.Stop();
+            }
+        }
+
         [Fact]
         public void LoginCarriesTheUserAndALockCommandIsCarriedOutAndReported()
         {
@@ -20,12 +38,8 @@ namespace Client.Tests
             TGClient.SCRLOCK = false;
             TGU.SetSearch(true);
             TGU.SetINet(true);
-            var l = new TcpListener(IPAddress.Loopback, TGSocket.DEFAULTPORT);
-            l.Start();
             var sk = new TGClient(null);
-            Assert.True(sk.ConnectLogin());
-            var server = new TGSocket(l.AcceptSocket());
-            l.Stop();
+            var server = LogIn(sk);
 
             Assert.True(server.ReadCmd(out byte cmd, out CmdData o));
             Assert.Equal(IxlaRiaType.HC_LOGIN, cmd);
@@ -52,12 +66,8 @@ namespace Client.Tests
             Setup.OnUIThread(() =>
             {
                 Setup.Folder("127.0.0.1", "", "3", "2", "7", "홍길동");
-                var l = new TcpListener(IPAddress.Loopback, TGSocket.DEFAULTPORT);
-                l.Start();
                 var mf = new ClientMainForm();
-                Assert.True(mf.SK.ConnectLogin());
-                var server = new TGSocket(l.AcceptSocket());
-                l.Stop();
+                var server = LogIn(mf.SK);
                 Assert.True(server.ReadCmd(out byte cmd, out CmdData o));
                 const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
                 var mbx = (RichTextBox)typeof(ChatForm).GetField("MBX", Private).GetValue(mf.CF);
