@@ -486,7 +486,10 @@ namespace User
             string str_type = LV_BD.SelectedItems[0].Tag.ToString().Split('@')[1];
             String str_item = LV_BD.SelectedItems[0].Text;
             // Kept aside: the list's refresh rewrites TXT_PW while the password box is open.
-            string pw = TXT_PW = ClientMainForm.receivedMessages.Last(m => m.Item1.EndsWith("@" + str_item + "@" + str_ip)).Item1.Split('@')[1];
+            string pw;
+            await ClientMainForm._receivedMessages.WaitAsync();
+            try { pw = TXT_PW = ClientMainForm.receivedMessages.Last(m => m.Item1.EndsWith("@" + str_item + "@" + str_ip)).Item1.Split('@')[1]; }
+            finally { ClientMainForm._receivedMessages.Release(); }
 
             bool dmz = false;
             try
