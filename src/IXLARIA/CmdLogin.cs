@@ -127,21 +127,20 @@ namespace IXLARIA
 			{
 				// Set when the third line of the server address file exists and is not one of "1"
 				// to "6".
-				Boolean _isWeekChanger = false;
+				Boolean _isClassroomName = false;
 				try
 				{
 					if (File.Exists(Program.serveraddrPath))
 					{
-						string[] client_commsave = null;
-						client_commsave = File.ReadAllLines(Program.serveraddrPath);
+						string[] client_commsave = File.ReadAllLines(Program.serveraddrPath);
 
 						if (client_commsave.Length >= 3)
 						{
-							String _isWeekNumber = client_commsave[2];
-							String[] _isWeekDayNumber = new String[] { "1", "2", "3", "4", "5", "6" };
-							if (!_isWeekDayNumber.Contains(_isWeekNumber))
+							String _gradeValue = client_commsave[2];
+							String[] _grades = new String[] { "1", "2", "3", "4", "5", "6" };
+							if (!_grades.Contains(_gradeValue))
 							{
-								_isWeekChanger = true;
+								_isClassroomName = true;
 							}
 						}
 					}
@@ -149,7 +148,7 @@ namespace IXLARIA
 				catch { }
 
 
-				string _school = "";
+				string _grade = "";
 				string _class = "";
 				string _number = "";
 				string _name = "";
@@ -162,14 +161,13 @@ namespace IXLARIA
 						// Uses the non-short-circuit &, so both conditions are always evaluated.
 						// With no PTime.bin present, USER is only the student number and no name
 						// line is read.
-						if (!File.Exists(Path.Combine(Path.GetDirectoryName(Program.serveraddrPath), "PTime.bin")) & _isWeekChanger == true)
+						if (!File.Exists(Path.Combine(Path.GetDirectoryName(Program.serveraddrPath), "PTime.bin")) & _isClassroomName == true)
 						{
-							String get_file_text = "";
-							get_file_text = TGU.ReadFile(Program.serveraddrPath);
+							String get_file_text = TGU.ReadFile(Program.serveraddrPath);
 							string[] client_commsave_file_text = get_file_text.Split('\n');
-							// Lines 2 to 4 of the file hold the school, class and number. A short
+							// Lines 2 to 4 of the file hold the grade, class and number. A short
 							// file throws here and opens the login form.
-							_school = client_commsave_file_text[2].Trim();
+							_grade = client_commsave_file_text[2].Trim();
 							_class = client_commsave_file_text[3].Trim();
 							_number = client_commsave_file_text[4].Trim();
 
@@ -177,7 +175,7 @@ namespace IXLARIA
 							USER = _number;
 							if (CLASSIMSINAME == "")
 							{
-								MACHINE = _school + _class;
+								MACHINE = _grade + _class;
 
 								User.ClientMainForm.GetFState();
 								CSFSize = User.ClientMainForm.FSize;
@@ -189,12 +187,11 @@ namespace IXLARIA
 								CSFSize = User.ClientMainForm.FSize;
 							}
 						}
-						else if(File.Exists(Path.Combine(Path.GetDirectoryName(Program.serveraddrPath), "PTime.bin")) & _isWeekChanger == true)
+						else if(File.Exists(Path.Combine(Path.GetDirectoryName(Program.serveraddrPath), "PTime.bin")) & _isClassroomName == true)
 						{ 
-							String get_file_text = "";
-							get_file_text = TGU.ReadFile(Program.serveraddrPath);
+							String get_file_text = TGU.ReadFile(Program.serveraddrPath);
 							string[] client_commsave_file_text = get_file_text.Split('\n');
-							_school = client_commsave_file_text[2].Trim();
+							_grade = client_commsave_file_text[2].Trim();
 							_class = client_commsave_file_text[3].Trim();
 							_number = client_commsave_file_text[4].Trim();
 							_name = client_commsave_file_text[5].Trim();
@@ -205,7 +202,7 @@ namespace IXLARIA
 							USER = _number + "번" +"-"+ _name;
 							if (CLASSIMSINAME == "")
 							{
-								MACHINE = _school + _class;
+								MACHINE = _grade + _class;
 
 								User.ClientMainForm.GetFState();
 								CSFSize = User.ClientMainForm.FSize;
@@ -219,11 +216,10 @@ namespace IXLARIA
 						}
 						else
 						{
-							String get_file_text = "";
-							get_file_text = TGU.ReadFile(Program.serveraddrPath);
+							String get_file_text = TGU.ReadFile(Program.serveraddrPath);
 							string[] client_commsave_file_text = get_file_text.Split('\n');
 
-							_school = client_commsave_file_text[2].Trim();
+							_grade = client_commsave_file_text[2].Trim();
 
 							_class = client_commsave_file_text[3].Trim();
 
@@ -237,7 +233,7 @@ namespace IXLARIA
 							{
 								// Builds "<grade>학년<class>반". For example, 3 and 2 give "3학년2반". A
 								// non-empty CLASSIMSINAME replaces this.
-								MACHINE = _school + "학년" + _class + "반";
+								MACHINE = _grade + "학년" + _class + "반";
 							}
 							else
 							{

@@ -44,23 +44,23 @@ namespace User
 
         private async void BroadCastReceive_Load(object sender, EventArgs e)
         {
-            bool dmz = false;
+            bool isClassroomName = false;
 
             try
             {
                 if (System.IO.File.Exists(Program.serveraddrPath))
                 {
-                    string[] taz = System.IO.File.ReadAllLines(Program.serveraddrPath);
+                    string[] serverAddrLines = System.IO.File.ReadAllLines(Program.serveraddrPath);
 
-                    if (taz.Length >= 3)
+                    if (serverAddrLines.Length >= 3)
                     {
-                        string value = taz[2];
+                        string value = serverAddrLines[2];
 
                         string[] validValues = { "1", "2", "3", "4", "5", "6" };
 
                         if (!validValues.Contains(value))
                         {
-                            dmz = true;
+                            isClassroomName = true;
                         }
                     }
                 }
@@ -80,31 +80,28 @@ namespace User
             await ClientMainForm._receivedMessages.WaitAsync();
             try
             {
-                if (dmz)
+                if (isClassroomName)
                 {
                     foreach (var message in ClientMainForm.receivedMessages)
                     {
-                        string ips = message.Item1.ToString().Substring(message.Item1.ToString().IndexOf('@') + 1);
+                        string afterPrefix = message.Item1.Substring(message.Item1.IndexOf('@') + 1);
 
-                        TXT_PW = ips.ToString().Substring(0, ips.ToString().IndexOf('@'));
+                        TXT_PW = afterPrefix.Substring(0, afterPrefix.IndexOf('@'));
 
-                        string ips2 = ips.ToString().Substring(ips.ToString().IndexOf('@') + 1);
-                        string q = ips2.Substring(ips2.IndexOf('@') + 1);
-                        string p = ips2.Substring(0, ips2.IndexOf('@'));
+                        string roomAndAddress = afterPrefix.Substring(afterPrefix.IndexOf('@') + 1);
+                        string address = roomAndAddress.Substring(roomAndAddress.IndexOf('@') + 1);
+                        string roomName = roomAndAddress.Substring(0, roomAndAddress.IndexOf('@'));
 
-                        int tgtIndex = p.IndexOf("학년", StringComparison.CurrentCultureIgnoreCase);
 
-                        ListViewItem items = new ListViewItem(p) { Tag = q + "@" + message.Item2.ToString() };
+                        ListViewItem item = new ListViewItem(roomName) { Tag = address + "@" + message.Item2 };
 
-                        if (p.IndexOf("학년", StringComparison.CurrentCultureIgnoreCase) < 0 && !ClientMainForm.publicClass.Any(p.Contains))
+                        if (roomName.IndexOf("학년", StringComparison.CurrentCultureIgnoreCase) < 0 && !ClientMainForm.publicClass.Any(roomName.Contains))
                         {
-                            LV_BD.Items.Add(items);
+                            LV_BD.Items.Add(item);
                         }
                         else
                         {
-                            string str = "";
-
-                            str = IXLARIA.TGU.ReadFile(Program.serveraddrPath);
+                            string str = IXLARIA.TGU.ReadFile(Program.serveraddrPath);
 
                             string[] token = str.Split('\n');                                                                    // \n을 기준으로 짜른다
 
@@ -114,13 +111,13 @@ namespace User
 
                             string str_class = tk0 + "학년" + tk1 + "반";
 
-                            if (p == str_class || p == tk0 + tk1)
+                            if (roomName == str_class || roomName == tk0 + tk1)
                             {
                                 string[] lin = File.ReadAllLines(Program.serveraddrPath);
 
                                 if (lin.Length != 0)
                                 {
-                                    lin[0] = q;
+                                    lin[0] = address;
                                     CmdLogin.CLASSIMSINAME = "";
                                 }
 
@@ -142,42 +139,39 @@ namespace User
                 {
                     foreach (var message in ClientMainForm.receivedMessages)
                     {
-                        string ips = message.Item1.ToString().Substring(message.Item1.ToString().IndexOf('@') + 1);
+                        string afterPrefix = message.Item1.Substring(message.Item1.IndexOf('@') + 1);
 
-                        BroadCastReceive.TXT_PW = ips.ToString().Substring(0, ips.ToString().IndexOf('@'));
+                        BroadCastReceive.TXT_PW = afterPrefix.Substring(0, afterPrefix.IndexOf('@'));
 
-                        string ips2 = ips.ToString().Substring(ips.ToString().IndexOf('@') + 1);
-                        string q = ips2.Substring(ips2.IndexOf('@') + 1);
-                        string p = ips2.Substring(0, ips2.IndexOf('@'));
-                        string o = "";
+                        string roomAndAddress = afterPrefix.Substring(afterPrefix.IndexOf('@') + 1);
+                        string address = roomAndAddress.Substring(roomAndAddress.IndexOf('@') + 1);
+                        string roomName = roomAndAddress.Substring(0, roomAndAddress.IndexOf('@'));
+                        string request = "";
                         try
                         {
-                            o = p.Substring(p.IndexOf('/') + 1);
+                            request = roomName.Substring(roomName.IndexOf('/') + 1);
                         }
                         catch { }
-                        int tgtIndex = p.IndexOf("학년", StringComparison.CurrentCultureIgnoreCase);
 
-                        ListViewItem items = new ListViewItem(p) { Tag = q + "@" + message.Item2.ToString() };
+                        ListViewItem item = new ListViewItem(roomName) { Tag = address + "@" + message.Item2 };
 
-                        if (p.IndexOf("학년", StringComparison.CurrentCultureIgnoreCase) < 0 && !ClientMainForm.publicClass.Any(p.Contains))
+                        if (roomName.IndexOf("학년", StringComparison.CurrentCultureIgnoreCase) < 0 && !ClientMainForm.publicClass.Any(roomName.Contains))
                         {
                             try
                             {
-                                if (o != "종료요청")
+                                if (request != "종료요청")
                                 {
-                                    LV_BD.Items.Add(items);
+                                    LV_BD.Items.Add(item);
                                 }
                                 continue;
                             }
                             catch
                             {
-                                LV_BD.Items.Add(items);
+                                LV_BD.Items.Add(item);
                                 continue;
                             }
                         }
-                        string str = "";
-
-                        str = IXLARIA.TGU.ReadFile(Program.serveraddrPath);
+                        string str = IXLARIA.TGU.ReadFile(Program.serveraddrPath);
 
                         string[] token = str.Split('\n');                                                                    // \n을 기준으로 짜른다
 
@@ -187,13 +181,13 @@ namespace User
 
                         string str_class = tk0 + "학년" + tk1 + "반";
 
-                        if (p == str_class || p == tk0 + tk1)
+                        if (roomName == str_class || roomName == tk0 + tk1)
                         {
                             string[] lin = File.ReadAllLines(Program.serveraddrPath);
 
                             if (lin.Length != 0)
                             {
-                                lin[0] = q;
+                                lin[0] = address;
                                 CmdLogin.CLASSIMSINAME = "";
                             }
 
@@ -248,17 +242,13 @@ namespace User
 
                 int height = 275;
 
-                int hmd = Screen.PrimaryScreen.WorkingArea.Width;
+                int areaWidth = Screen.PrimaryScreen.WorkingArea.Width;
 
-                int xob = Screen.PrimaryScreen.WorkingArea.Height;
+                int areaHeight = Screen.PrimaryScreen.WorkingArea.Height;
 
-                int xpos = 0;
+                int xpos = areaWidth - width;
 
-                int ypos = 0;
-
-                xpos = hmd - width;
-
-                ypos = xob - height;
+                int ypos = areaHeight - height;
 
                 SetBounds(xpos, ypos, width, height);
 
@@ -271,23 +261,23 @@ namespace User
 
         private async void Timer1_Tick(object sender, EventArgs e)
         {
-            bool dmz = false;
+            bool isClassroomName = false;
 
             try
             {
                 if (System.IO.File.Exists(Program.serveraddrPath))
                 {
-                    string[] zt = System.IO.File.ReadAllLines(Program.serveraddrPath);
+                    string[] serverAddrLines = System.IO.File.ReadAllLines(Program.serveraddrPath);
 
-                    if (zt.Length >= 3)
+                    if (serverAddrLines.Length >= 3)
                     {
-                        string value = zt[2];
+                        string value = serverAddrLines[2];
 
                         string[] validValues = { "1", "2", "3", "4", "5", "6" };
 
                         if (!validValues.Contains(value))
                         {
-                            dmz = true;
+                            isClassroomName = true;
                         }
                     }
                 }
@@ -296,50 +286,47 @@ namespace User
 
             LV_BD.Items.Clear();
 
-            if (!dmz)
+            if (!isClassroomName)
             {
                 await ClientMainForm._receivedMessages.WaitAsync();
                 try
                 {
                     foreach (var message in ClientMainForm.receivedMessages)
                     {
-                        string ips = message.Item1.ToString().Substring(message.Item1.ToString().IndexOf('@') + 1);
+                        string afterPrefix = message.Item1.Substring(message.Item1.IndexOf('@') + 1);
 
-                        TXT_PW = ips.ToString().Substring(0, ips.ToString().IndexOf('@'));
+                        TXT_PW = afterPrefix.Substring(0, afterPrefix.IndexOf('@'));
 
-                        string ips2 = ips.ToString().Substring(ips.ToString().IndexOf('@') + 1);
-                        string q = ips2.Substring(ips2.IndexOf('@') + 1);
-                        string p = ips2.Substring(0, ips2.IndexOf('@'));
-                        string o = "";
+                        string roomAndAddress = afterPrefix.Substring(afterPrefix.IndexOf('@') + 1);
+                        string address = roomAndAddress.Substring(roomAndAddress.IndexOf('@') + 1);
+                        string roomName = roomAndAddress.Substring(0, roomAndAddress.IndexOf('@'));
+                        string request = "";
                         try
                         {
-                            o = p.Substring(p.IndexOf('/') + 1);
+                            request = roomName.Substring(roomName.IndexOf('/') + 1);
                         }
                         catch { }
 
-                        int tgtIndex = p.IndexOf("학년", StringComparison.CurrentCultureIgnoreCase);
 
-                        ListViewItem items = new ListViewItem(p) { Tag = q + "@" + message.Item2.ToString() };
+                        ListViewItem item = new ListViewItem(roomName) { Tag = address + "@" + message.Item2 };
 
-                        if (p.IndexOf("학년", StringComparison.CurrentCultureIgnoreCase) < 0 && !ClientMainForm.publicClass.Any(p.Contains))
+                        if (roomName.IndexOf("학년", StringComparison.CurrentCultureIgnoreCase) < 0 && !ClientMainForm.publicClass.Any(roomName.Contains))
                         {
                             try
                             {
-                                if (o != "종료요청")
+                                if (request != "종료요청")
                                 {
-                                    LV_BD.Items.Add(items);
+                                    LV_BD.Items.Add(item);
                                 }
                                 continue;
                             }
                             catch
                             {
-                                LV_BD.Items.Add(items);
+                                LV_BD.Items.Add(item);
                                 continue;
                             }
                         }
-                        string str = "";
-
-                        str = IXLARIA.TGU.ReadFile(Program.serveraddrPath);
+                        string str = IXLARIA.TGU.ReadFile(Program.serveraddrPath);
 
                         string[] token = str.Split('\n');                                                                    // \n을 기준으로 짜른다
 
@@ -349,13 +336,13 @@ namespace User
 
                         string str_class = tk0 + "학년" + tk1 + "반";
 
-                        if (p == str_class || p == tk0 + tk1)
+                        if (roomName == str_class || roomName == tk0 + tk1)
                         {
                             string[] lin = File.ReadAllLines(Program.serveraddrPath);
 
                             if (lin.Length != 0)
                             {
-                                lin[0] = q;
+                                lin[0] = address;
                                 CmdLogin.CLASSIMSINAME = "";
                             }
 
@@ -391,26 +378,23 @@ namespace User
                 {
                     foreach (var message in ClientMainForm.receivedMessages)
                     {
-                        string ips = message.Item1.ToString().Substring(message.Item1.ToString().IndexOf('@') + 1);
+                        string afterPrefix = message.Item1.Substring(message.Item1.IndexOf('@') + 1);
 
-                        BroadCastReceive.TXT_PW = ips.ToString().Substring(0, ips.ToString().IndexOf('@'));
+                        BroadCastReceive.TXT_PW = afterPrefix.Substring(0, afterPrefix.IndexOf('@'));
 
-                        string ips2 = ips.ToString().Substring(ips.ToString().IndexOf('@') + 1);
-                        string q = ips2.Substring(ips2.IndexOf('@') + 1);
-                        string p = ips2.Substring(0, ips2.IndexOf('@'));
-                        int tgtIndex = p.IndexOf("학년", StringComparison.CurrentCultureIgnoreCase);
+                        string roomAndAddress = afterPrefix.Substring(afterPrefix.IndexOf('@') + 1);
+                        string address = roomAndAddress.Substring(roomAndAddress.IndexOf('@') + 1);
+                        string roomName = roomAndAddress.Substring(0, roomAndAddress.IndexOf('@'));
 
-                        ListViewItem items = new ListViewItem(p) { Tag = q + "@" + message.Item2.ToString() };
+                        ListViewItem item = new ListViewItem(roomName) { Tag = address + "@" + message.Item2 };
 
-                        if (p.IndexOf("학년", StringComparison.CurrentCultureIgnoreCase) < 0 && !ClientMainForm.publicClass.Any(p.Contains))
+                        if (roomName.IndexOf("학년", StringComparison.CurrentCultureIgnoreCase) < 0 && !ClientMainForm.publicClass.Any(roomName.Contains))
                         {
-                            LV_BD.Items.Add(items);
+                            LV_BD.Items.Add(item);
                         }
                         else
                         {
-                            string str = "";
-
-                            str = IXLARIA.TGU.ReadFile(Program.serveraddrPath);
+                            string str = IXLARIA.TGU.ReadFile(Program.serveraddrPath);
 
                             string[] token = str.Split('\n');                                                                    // \n을 기준으로 짜른다
 
@@ -420,13 +404,13 @@ namespace User
 
                             string str_class = tk0 + "학년" + tk1 + "반";
 
-                            if (p == str_class || p == tk0 + tk1)
+                            if (roomName == str_class || roomName == tk0 + tk1)
                             {
                                 string[] lin = File.ReadAllLines(Program.serveraddrPath);
 
                                 if (lin.Length != 0)
                                 {
-                                    lin[0] = q;
+                                    lin[0] = address;
                                     CmdLogin.CLASSIMSINAME = "";
                                 }
 
@@ -491,29 +475,29 @@ namespace User
             try { pw = TXT_PW = ClientMainForm.receivedMessages.Last(m => m.Item1.EndsWith("@" + str_item + "@" + str_ip)).Item1.Split('@')[1]; }
             finally { ClientMainForm._receivedMessages.Release(); }
 
-            bool dmz = false;
+            bool isClassroomName = false;
             try
             {
                 if (System.IO.File.Exists(Program.serveraddrPath))
                 {
-                    string[] taz = System.IO.File.ReadAllLines(Program.serveraddrPath);
+                    string[] serverAddrLines = System.IO.File.ReadAllLines(Program.serveraddrPath);
 
-                    if (taz.Length >= 3)
+                    if (serverAddrLines.Length >= 3)
                     {
-                        string value = taz[2];
+                        string value = serverAddrLines[2];
 
                         string[] validValues = { "1", "2", "3", "4", "5", "6" };
 
                         if (!validValues.Contains(value))
                         {
-                            dmz = true;
+                            isClassroomName = true;
                         }
                     }
                 }
             }
             catch { }
 
-            if (!dmz)
+            if (!isClassroomName)
             {
                 if (TXT_PW != "")
                 {
@@ -651,29 +635,29 @@ namespace User
                     key2.Close();
                 }
 
-                bool dmz = false;
+                bool isClassroomName = false;
                 try
                 {
                     if (System.IO.File.Exists(Program.serveraddrPath))
                     {
-                        string[] taz = System.IO.File.ReadAllLines(Program.serveraddrPath);
+                        string[] serverAddrLines = System.IO.File.ReadAllLines(Program.serveraddrPath);
 
-                        if (taz.Length >= 3)
+                        if (serverAddrLines.Length >= 3)
                         {
-                            string value = taz[2];
+                            string value = serverAddrLines[2];
 
                             string[] validValues = { "1", "2", "3", "4", "5", "6" };
 
                             if (!validValues.Contains(value))
                             {
-                                dmz = true;
+                                isClassroomName = true;
                             }
                         }
                     }
                 }
                 catch { }
 
-                if (!dmz)
+                if (!isClassroomName)
                 {
                     File.WriteAllLines(Program.serveraddrPath, lines);
 
@@ -704,12 +688,12 @@ namespace User
 
         public async void MBox(string text)
         {
-            MessageBox.Show((System.Windows.Forms.IWin32Window)this, text, MBOXCAPTION);
+            MessageBox.Show(this, text, MBOXCAPTION);
         }
 
         public bool MBoxYN(string text)
         {
-            return MessageBox.Show((System.Windows.Forms.IWin32Window)this, text, MBOXCAPTION, MessageBoxButtons.YesNo) == DialogResult.Yes; // Show MessageBox
+            return MessageBox.Show(this, text, MBOXCAPTION, MessageBoxButtons.YesNo) == DialogResult.Yes; // Show MessageBox
         }
 
         // 비밀번호 입력창
