@@ -11,7 +11,7 @@ namespace User
     using FluentFTP;
     using Microsoft.Win32;
 
-    public partial class ClientMainForm : global::System.Windows.Forms.Form
+    public partial class ClientMainForm : Form
     {
         private void s_start()
         {
@@ -39,13 +39,13 @@ namespace User
             catch
             {
             }
-            global::System.Diagnostics.Process.Start("shutdown.exe", "-r -f -t 0");
+            Process.Start("shutdown.exe", "-r -f -t 0");
         }
 
         /// <summary>
         /// 사용자 변경
         /// </summary>
-        private void User_convert_Click(object sender, global::System.EventArgs e)
+        private void User_convert_Click(object sender, EventArgs e)
         {
             if (Client.Program.clientTypeIsPC == true)
             {
@@ -65,7 +65,7 @@ namespace User
         /// <summary>
         /// 하이러닝 비밀번호
         /// </summary>
-        private void Hi_Goe_Click(object sender, global::System.EventArgs e)
+        private void Hi_Goe_Click(object sender, EventArgs e)
         {
             // 이 메서드는 비밀번호 변경 확인 메시지 박스를 표시합니다
             if (MBoxYN("하이러닝 로그인 비밀번호를 변경하시겠습니까?") == false)
@@ -219,9 +219,9 @@ namespace User
                                                   select x)
                 {
                     object propertyValue = item.GetPropertyValue("DeviceID");
-                    string FilePath = propertyValue.ToString().Substring(propertyValue.ToString().LastIndexOf('\\') + 1);
+                    string deviceInstance = propertyValue.ToString().Substring(propertyValue.ToString().LastIndexOf('\\') + 1);
                     string text = Application.StartupPath + "\\Device_Search.exe ";
-                    string param = "\"" + "USB\\VID_3080&PID_2002" + "\\" + $"{FilePath}" + "\"  \".*\"";
+                    string param = "\"" + "USB\\VID_3080&PID_2002" + "\\" + deviceInstance + "\"  \".*\"";
                     StationExeca(text, param);
                     break;
                 }
@@ -264,11 +264,11 @@ namespace User
                 StationAppInfo.Arguments = param;
                 StationAppInfo.Verb = "runas";
 
-                Process statioNExe;
+                Process stationExe;
 
-                statioNExe = Process.Start(StationAppInfo);
+                stationExe = Process.Start(StationAppInfo);
                 Cursor.Current = Cursors.WaitCursor;
-                statioNExe.WaitForExit(1000);
+                stationExe.WaitForExit(1000);
 
                 Cursor.Current = Cursors.Default;
                 return true;
@@ -292,11 +292,11 @@ namespace User
                 StationAppInfo.Arguments = param;
                 StationAppInfo.Verb = "runas";
 
-                Process statioNExe;
+                Process stationExe;
 
-                statioNExe = Process.Start(StationAppInfo);
+                stationExe = Process.Start(StationAppInfo);
                 Cursor.Current = Cursors.WaitCursor;
-                statioNExe.WaitForExit(1000);
+                stationExe.WaitForExit(1000);
 
                 Cursor.Current = Cursors.Default;
                 return true;
@@ -309,10 +309,10 @@ namespace User
             }
         }
 
-        private async void ClientMainForm_FormClosing(object sender, global::System.Windows.Forms.FormClosingEventArgs e)
+        private async void ClientMainForm_FormClosing(object sender, FormClosingEventArgs e)
         {
             // Cancel the Closing event from closing the form.
-            if (e.CloseReason != global::System.Windows.Forms.CloseReason.WindowsShutDown && IXLARIA.TGU.ENDSESSION == false)
+            if (e.CloseReason != CloseReason.WindowsShutDown && IXLARIA.TGU.ENDSESSION == false)
             {
                 if (IXLARIA.TGU.EXITAPP == false)
                 {
@@ -332,19 +332,19 @@ namespace User
             this.CONNTMR.Stop();
             this.INITTMR.Stop();
             this.WE.Unhook();
-            IXLARIA.TGU.UnregHotKey(this.Handle, (global::System.Int32)IXLARIA.TGU.VMSG.WM_HOTKEY_QUIT);
+            IXLARIA.TGU.UnregHotKey(this.Handle, (int)IXLARIA.TGU.VMSG.WM_HOTKEY_QUIT);
 
             Application.Exit();
         }
 
-        public void MBox(global::System.String text)
+        public void MBox(string text)
         {
-            global::System.Windows.Forms.MessageBox.Show(this, text, this.MBOXCAPTION2);
+            MessageBox.Show(this, text, this.MBOXCAPTION2);
         }
 
-        public bool MBoxYN(global::System.String text)
+        public bool MBoxYN(string text)
         {
-            return global::System.Windows.Forms.MessageBox.Show(this, text, this.MBOXCAPTION2, global::System.Windows.Forms.MessageBoxButtons.YesNo) == global::System.Windows.Forms.DialogResult.Yes;
+            return MessageBox.Show(this, text, this.MBOXCAPTION2, MessageBoxButtons.YesNo) == DialogResult.Yes;
         }
 
         private void ShowCFG()
@@ -352,7 +352,7 @@ namespace User
             this.CARUN.Checked = IXLARIA.TGU.IsRegARun(true);
         }
 
-        private void BTN_SAVE_Click(global::System.Object sender, global::System.EventArgs e)
+        private void BTN_SAVE_Click(object sender, EventArgs e)
         {
             bool ok = IXLARIA.TGU.RegARun(true, this.CARUN.Checked);
 
@@ -362,7 +362,7 @@ namespace User
             else WinFormsApp17.NotificationForm.ShowNotification("변경할 수 없습니다", this.Location);
         }
 
-        private void BTN_CLOSE_Click(global::System.Object sender, global::System.EventArgs e)
+        private void BTN_CLOSE_Click(object sender, EventArgs e)
         {
             Show(false);
         }
@@ -381,7 +381,7 @@ namespace User
             }
         }
 
-        private void BTN_EXITAPP_Click(object sender, global::System.EventArgs e)
+        private void BTN_EXITAPP_Click(object sender, EventArgs e)
         {
             if (MBoxYN("종료하시겠습니까 ?") == true)
             {
@@ -396,25 +396,25 @@ namespace User
             }
         }
 
-        private void BTN_STOP_Click(global::System.Object sender, global::System.EventArgs e)
+        private void BTN_STOP_Click(object sender, EventArgs e)
         {
             this.Stop();
         }
 
-        private void BTN_RUN_Click(global::System.Object sender, global::System.EventArgs e)
+        private void BTN_RUN_Click(object sender, EventArgs e)
         {
             this.Run();
         }
 
-        private void INTERTIME_Tick(global::System.Object sender, global::System.EventArgs e)
+        private void INTERTIME_Tick(object sender, EventArgs e)
         {
         }
 
-        private void Timer1_Tick(global::System.Object sender, global::System.EventArgs e)
+        private void Timer1_Tick(object sender, EventArgs e)
         {
         }
 
-        void Timer_Elapsed(object sender, global::System.Timers.ElapsedEventArgs e)
+        void Timer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
             if (System.Environment.UserName.ToLower() != "system" && System.Environment.UserName.ToLower() != "administrator")
             {
@@ -472,7 +472,7 @@ namespace User
             RegYS = false;
         }
 
-        private void NFI_MouseClick(object sender, global::System.Windows.Forms.MouseEventArgs e)
+        private void NFI_MouseClick(object sender, MouseEventArgs e)
         {
             if (e.Button == MouseButtons.Left)
             {
@@ -482,15 +482,15 @@ namespace User
             {
                 if (Client.Program.clientTypeIsPC == true)
                 {
-                    global::System.Windows.Forms.ContextMenuStrip NFIMenu = new global::System.Windows.Forms.ContextMenuStrip();
-                    global::System.Windows.Forms.ToolStripMenuItem item = new global::System.Windows.Forms.ToolStripMenuItem("교실정보보기(&C)") {
+                    ContextMenuStrip NFIMenu = new ContextMenuStrip();
+                    ToolStripMenuItem item = new ToolStripMenuItem("교실정보보기(&C)") {
                         Enabled = true
                     };
                     this.NFI.ContextMenuStrip = NFIMenu;
                     NFIMenu.Items.Add(item);
-                    item.Click += new global::System.EventHandler(this.Class_view_Click);
+                    item.Click += new EventHandler(this.Class_view_Click);
 
-                    NFIMenu.Items.Add(new global::System.Windows.Forms.ToolStripSeparator());
+                    NFIMenu.Items.Add(new ToolStripSeparator());
 
                     RegistryKey user = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\clfplatform");
                     string data = (string)user.GetValue("user", "1");
@@ -498,15 +498,15 @@ namespace User
 
                     if (data == "1") //사용용도가1일때는 사용자 정보 변환
                     {
-                        item = new global::System.Windows.Forms.ToolStripMenuItem("사용자 정보 변경(&E)");
-                        item.Click += new global::System.EventHandler(this.User_convert_Click);
+                        item = new ToolStripMenuItem("사용자 정보 변경(&E)");
+                        item.Click += new EventHandler(this.User_convert_Click);
                         NFIMenu.Items.Add(item);
 
                         this.NFI.ContextMenuStrip = NFIMenu;
                     }
 
-                    item = new global::System.Windows.Forms.ToolStripMenuItem("학년반 서버 IP 등록/변경(&F)");
-                    item.Click += new global::System.EventHandler(this.Cloud_FTPserver_ip_Click);
+                    item = new ToolStripMenuItem("학년반 서버 IP 등록/변경(&F)");
+                    item.Click += new EventHandler(this.Cloud_FTPserver_ip_Click);
                     NFIMenu.Items.Add(item);
 
                     this.NFI.ContextMenuStrip = NFIMenu;
@@ -514,53 +514,53 @@ namespace User
                 else
                 {
 
-                    global::System.Windows.Forms.ContextMenuStrip NFIMenu = new global::System.Windows.Forms.ContextMenuStrip();
+                    ContextMenuStrip NFIMenu = new ContextMenuStrip();
                     if (System.Environment.UserName.ToLower() == "administrator")
                     {
-                        RegistryKey a = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Services\MUTENX_SERVICE");
-                        string b = System.Convert.ToString(a.GetValue("Start"));
+                        RegistryKey serviceKey = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Services\MUTENX_SERVICE");
+                        string start = System.Convert.ToString(serviceKey.GetValue("Start"));
 
-                        bool ST = false;
-                        bool STP = false;
-                        if (b == "1")
+                        bool started = false;
+                        bool stopped = false;
+                        if (start == "1")
                         {
-                            ST = true;
+                            started = true;
                         }
-                        else if (b == "4")
+                        else if (start == "4")
                         {
-                            STP = true;
+                            stopped = true;
                         }
-                        a.Close();
+                        serviceKey.Close();
 
-                        global::System.Windows.Forms.ToolStripMenuItem item;
+                        ToolStripMenuItem item;
                         item= new System.Windows.Forms.ToolStripMenuItem("자동매핑(&F)");
-                        item.Click += new global::System.EventHandler(this.Auto_setup1_Click);
+                        item.Click += new EventHandler(this.Auto_setup1_Click);
                         NFIMenu.Items.Add(item);
 
-                        NFIMenu.Items.Add(new global::System.Windows.Forms.ToolStripSeparator());
+                        NFIMenu.Items.Add(new ToolStripSeparator());
 
 
-                        item = new global::System.Windows.Forms.ToolStripMenuItem("클라우드 서비스(&C)");
+                        item = new ToolStripMenuItem("클라우드 서비스(&C)");
                         this.Enabled = true;
                         NFIMenu.Items.Add(item);
 
-                        global::System.Windows.Forms.ToolStripMenuItem item2;
-                        item2 = new global::System.Windows.Forms.ToolStripMenuItem("클라우드 서비스 시작(&R)");
-                        item2.Click += new global::System.EventHandler(this.cloud_sevice_start_Click);
-                        item2.Enabled = STP;
+                        ToolStripMenuItem item2;
+                        item2 = new ToolStripMenuItem("클라우드 서비스 시작(&R)");
+                        item2.Click += new EventHandler(this.cloud_service_start_Click);
+                        item2.Enabled = stopped;
                         item.DropDownItems.Add(item2);
 
-                        item.DropDownItems.Add(new global::System.Windows.Forms.ToolStripSeparator());
+                        item.DropDownItems.Add(new ToolStripSeparator());
 
-                        item2 = new global::System.Windows.Forms.ToolStripMenuItem("클라우드 서비스 중지(&D)");
-                        item2.Click += new global::System.EventHandler(this.cloud_sevice_stop_Click);
-                        item2.Enabled = ST;
+                        item2 = new ToolStripMenuItem("클라우드 서비스 중지(&D)");
+                        item2.Click += new EventHandler(this.cloud_service_stop_Click);
+                        item2.Enabled = started;
                         item.DropDownItems.Add(item2);
 
-                        NFIMenu.Items.Add(new global::System.Windows.Forms.ToolStripSeparator());
+                        NFIMenu.Items.Add(new ToolStripSeparator());
 
-                        item = new global::System.Windows.Forms.ToolStripMenuItem("관리자IP 등록/변경(&I)");
-                        item.Click += new global::System.EventHandler(this.Cloud_server_ip_Click);
+                        item = new ToolStripMenuItem("관리자IP 등록/변경(&I)");
+                        item.Click += new EventHandler(this.Cloud_server_ip_Click);
                         NFIMenu.Items.Add(item);
 
                         this.NFI.ContextMenuStrip = NFIMenu;
@@ -569,12 +569,12 @@ namespace User
             }
         }
 
-        private void Auto_setup1_Click(object sender, global::System.EventArgs e)
+        private void Auto_setup1_Click(object sender, EventArgs e)
         {
             Auto_mapping();
         }
 
-        private void cloud_sevice_start_Click(object sender, global::System.EventArgs e)
+        private void cloud_service_start_Click(object sender, EventArgs e)
         {
             if (MBoxYN("클라우드 서비스를 시작하시겠습니까?\n시스템을 재부팅합니다.") == false)
                 return;
@@ -582,7 +582,7 @@ namespace User
             s_start();
         }
 
-        private void cloud_sevice_stop_Click(object sender, global::System.EventArgs e)
+        private void cloud_service_stop_Click(object sender, EventArgs e)
         {
             if (MBoxYN("클라우드 서비스를 중지하시겠습니까?\n시스템을 재부팅합니다.") == false)
                 return;
@@ -590,7 +590,7 @@ namespace User
             s_stop();
         }
 
-        private void Cloud_server_ip_Click(object sender, global::System.EventArgs e)
+        private void Cloud_server_ip_Click(object sender, EventArgs e)
         {
             ip_reg();
         }
@@ -601,7 +601,7 @@ namespace User
             IP_reg.Show();
         }
 
-        private void Cloud_FTPserver_ip_Click(object sender, global::System.EventArgs e)
+        private void Cloud_FTPserver_ip_Click(object sender, EventArgs e)
         {
             FTP_reg();
         }
@@ -612,7 +612,7 @@ namespace User
             FTP_reg.Show();
         }
 
-        private void user_convert_Click(object sender, global::System.EventArgs e)
+        private void user_convert_Click(object sender, EventArgs e)
         {
             MBoxYN("클라우드 사용자를 변경하시겠습니까 ?");
         }
@@ -621,15 +621,15 @@ namespace User
         {
             if (Client.Program.clientTypeIsPC == true)
             {
-                global::System.Windows.Forms.ContextMenuStrip NFIMenu = new global::System.Windows.Forms.ContextMenuStrip();
-                global::System.Windows.Forms.ToolStripMenuItem item = new global::System.Windows.Forms.ToolStripMenuItem("교실정보보기(&C)") {
+                ContextMenuStrip NFIMenu = new ContextMenuStrip();
+                ToolStripMenuItem item = new ToolStripMenuItem("교실정보보기(&C)") {
                     Enabled = true
                 };
                 this.NFI.ContextMenuStrip = NFIMenu;
                 NFIMenu.Items.Add(item);
-                item.Click += new global::System.EventHandler(this.Class_view_Click);
+                item.Click += new EventHandler(this.Class_view_Click);
 
-                NFIMenu.Items.Add(new global::System.Windows.Forms.ToolStripSeparator());
+                NFIMenu.Items.Add(new ToolStripSeparator());
 
                 RegistryKey user = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\clfplatform");
                 string data = (string)user.GetValue("user", "1");
@@ -637,15 +637,15 @@ namespace User
 
                 if (data == "1") //사용용도가1일때는 사용자 정보 변환
                 {
-                    item = new global::System.Windows.Forms.ToolStripMenuItem("사용자 정보 변경(&E)");
-                    item.Click += new global::System.EventHandler(this.User_convert_Click);
+                    item = new ToolStripMenuItem("사용자 정보 변경(&E)");
+                    item.Click += new EventHandler(this.User_convert_Click);
                     NFIMenu.Items.Add(item);
 
                     this.NFI.ContextMenuStrip = NFIMenu;
                 }
 
-                item = new global::System.Windows.Forms.ToolStripMenuItem("학년반 서버 IP 등록/변경(&F)");
-                item.Click += new global::System.EventHandler(this.Cloud_FTPserver_ip_Click);
+                item = new ToolStripMenuItem("학년반 서버 IP 등록/변경(&F)");
+                item.Click += new EventHandler(this.Cloud_FTPserver_ip_Click);
                 NFIMenu.Items.Add(item);
 
                 this.NFI.ContextMenuStrip = NFIMenu;
@@ -655,53 +655,53 @@ namespace User
             else
             {
 
-                global::System.Windows.Forms.ContextMenuStrip NFIMenu = new global::System.Windows.Forms.ContextMenuStrip();
+                ContextMenuStrip NFIMenu = new ContextMenuStrip();
                 if (System.Environment.UserName.ToLower() == "administrator")
                 {
-                    RegistryKey a = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Services\MUTENX_SERVICE");
-                    string b = System.Convert.ToString(a.GetValue("Start"));
+                    RegistryKey serviceKey = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Services\MUTENX_SERVICE");
+                    string start = System.Convert.ToString(serviceKey.GetValue("Start"));
 
-                    bool ST = false;
-                    bool STP = false;
-                    if (b == "1")
+                    bool started = false;
+                    bool stopped = false;
+                    if (start == "1")
                     {
-                        ST = true;
+                        started = true;
                     }
-                    else if (b == "4")
+                    else if (start == "4")
                     {
-                        STP = true;
+                        stopped = true;
                     }
-                    a.Close();
+                    serviceKey.Close();
 
-                    global::System.Windows.Forms.ToolStripMenuItem item;
+                    ToolStripMenuItem item;
                     item= new System.Windows.Forms.ToolStripMenuItem("자동매핑(&F)");
-                    item.Click += new global::System.EventHandler(this.Auto_setup1_Click);
+                    item.Click += new EventHandler(this.Auto_setup1_Click);
                     NFIMenu.Items.Add(item);
 
-                    NFIMenu.Items.Add(new global::System.Windows.Forms.ToolStripSeparator());
+                    NFIMenu.Items.Add(new ToolStripSeparator());
 
 
-                    item = new global::System.Windows.Forms.ToolStripMenuItem("클라우드 서비스(&C)");
+                    item = new ToolStripMenuItem("클라우드 서비스(&C)");
                     this.Enabled = true;
                     NFIMenu.Items.Add(item);
 
-                    global::System.Windows.Forms.ToolStripMenuItem item2;
-                    item2 = new global::System.Windows.Forms.ToolStripMenuItem("클라우드 서비스 시작(&R)");
-                    item2.Click += new global::System.EventHandler(this.cloud_sevice_start_Click);
-                    item2.Enabled = STP;
+                    ToolStripMenuItem item2;
+                    item2 = new ToolStripMenuItem("클라우드 서비스 시작(&R)");
+                    item2.Click += new EventHandler(this.cloud_service_start_Click);
+                    item2.Enabled = stopped;
                     item.DropDownItems.Add(item2);
 
-                    item.DropDownItems.Add(new global::System.Windows.Forms.ToolStripSeparator());
+                    item.DropDownItems.Add(new ToolStripSeparator());
 
-                    item2 = new global::System.Windows.Forms.ToolStripMenuItem("클라우드 서비스 중지(&D)");
-                    item2.Click += new global::System.EventHandler(this.cloud_sevice_stop_Click);
-                    item2.Enabled = ST;
+                    item2 = new ToolStripMenuItem("클라우드 서비스 중지(&D)");
+                    item2.Click += new EventHandler(this.cloud_service_stop_Click);
+                    item2.Enabled = started;
                     item.DropDownItems.Add(item2);
 
-                    NFIMenu.Items.Add(new global::System.Windows.Forms.ToolStripSeparator());
+                    NFIMenu.Items.Add(new ToolStripSeparator());
 
-                    item = new global::System.Windows.Forms.ToolStripMenuItem("관리자IP 등록/변경(&I)");
-                    item.Click += new global::System.EventHandler(this.Cloud_server_ip_Click);
+                    item = new ToolStripMenuItem("관리자IP 등록/변경(&I)");
+                    item.Click += new EventHandler(this.Cloud_server_ip_Click);
                     NFIMenu.Items.Add(item);
 
                     this.NFI.ContextMenuStrip = NFIMenu;
@@ -780,7 +780,7 @@ namespace User
 
         private void InitializeFtpClient(int type)
         {
-            if (PUBLICNAMECHAGing)
+            if (PUBLICNAMECHANGING)
             {
                 return;
             }
@@ -893,21 +893,21 @@ namespace User
             }
         }
 
-        private global::System.ComponentModel.IContainer components = null;
-        private global::System.Windows.Forms.NotifyIcon NFI;
-        private global::System.Windows.Forms.Timer CONNTMR;
-        private global::System.Windows.Forms.Timer INITTMR;
-        private global::System.Windows.Forms.Timer INTERTIME;
-        private global::System.Windows.Forms.Timer timer1;
-        private global::System.Windows.Forms.Timer BDTMR;
-        private global::System.Timers.Timer PORTTMR;
-        private global::System.Windows.Forms.CheckBox CARUN;
-        private global::System.Windows.Forms.Button BTN_RUN;
-        private global::System.Windows.Forms.Button BTN_STOP;
-        private global::System.Windows.Forms.Button BTN_SAVE;
-        private global::System.Windows.Forms.Button BTN_HIGOE;
-        private global::System.Windows.Forms.Button BTN_CLOSE;
-        private global::System.Windows.Forms.Button BTN_EXITAPP;
+        private System.ComponentModel.IContainer components = null;
+        private NotifyIcon NFI;
+        private Timer CONNTMR;
+        private Timer INITTMR;
+        private Timer INTERTIME;
+        private Timer timer1;
+        private Timer BDTMR;
+        private System.Timers.Timer PORTTMR;
+        private CheckBox CARUN;
+        private Button BTN_RUN;
+        private Button BTN_STOP;
+        private Button BTN_SAVE;
+        private Button BTN_HIGOE;
+        private Button BTN_CLOSE;
+        private Button BTN_EXITAPP;
 
         protected override void Dispose(bool disposing)
         {
@@ -920,120 +920,120 @@ namespace User
 
         private void InitializeComponent()
         {
-            this.components = new global::System.ComponentModel.Container();
-            this.NFI = new global::System.Windows.Forms.NotifyIcon(this.components);
-            this.CONNTMR = new global::System.Windows.Forms.Timer(this.components);
-            this.INITTMR = new global::System.Windows.Forms.Timer(this.components);
-            this.INTERTIME = new global::System.Windows.Forms.Timer(this.components);
-            this.timer1 = new global::System.Windows.Forms.Timer(this.components);
-            this.BDTMR = new global::System.Windows.Forms.Timer(this.components);
-            this.PORTTMR = new global::System.Timers.Timer();
-            this.CARUN = new global::System.Windows.Forms.CheckBox();
-            this.BTN_RUN = new global::System.Windows.Forms.Button();
-            this.BTN_STOP = new global::System.Windows.Forms.Button();
-            this.BTN_SAVE = new global::System.Windows.Forms.Button();
-            this.BTN_HIGOE = new global::System.Windows.Forms.Button();
-            this.BTN_CLOSE = new global::System.Windows.Forms.Button();
-            this.BTN_EXITAPP = new global::System.Windows.Forms.Button();
-            ((global::System.ComponentModel.ISupportInitialize)(this.PORTTMR)).BeginInit();
+            this.components = new System.ComponentModel.Container();
+            this.NFI = new NotifyIcon(this.components);
+            this.CONNTMR = new Timer(this.components);
+            this.INITTMR = new Timer(this.components);
+            this.INTERTIME = new Timer(this.components);
+            this.timer1 = new Timer(this.components);
+            this.BDTMR = new Timer(this.components);
+            this.PORTTMR = new System.Timers.Timer();
+            this.CARUN = new CheckBox();
+            this.BTN_RUN = new Button();
+            this.BTN_STOP = new Button();
+            this.BTN_SAVE = new Button();
+            this.BTN_HIGOE = new Button();
+            this.BTN_CLOSE = new Button();
+            this.BTN_EXITAPP = new Button();
+            ((System.ComponentModel.ISupportInitialize)(this.PORTTMR)).BeginInit();
             this.SuspendLayout();
             //
             // NFI
             //
             this.NFI.Visible = true;
-            this.NFI.MouseClick += new global::System.Windows.Forms.MouseEventHandler(this.NFI_MouseClick);
-            this.NFI.MouseMove += new global::System.Windows.Forms.MouseEventHandler(this.NFI_MouseMove);
+            this.NFI.MouseClick += new MouseEventHandler(this.NFI_MouseClick);
+            this.NFI.MouseMove += new MouseEventHandler(this.NFI_MouseMove);
             //
             // CONNTMR
             //
             this.CONNTMR.Interval = 3000;
-            this.CONNTMR.Tick += new global::System.EventHandler(this.CONNTMR_Tick);
+            this.CONNTMR.Tick += new EventHandler(this.CONNTMR_Tick);
             //
             // INITTMR
             //
             this.INITTMR.Interval = 1000;
-            this.INITTMR.Tick += new global::System.EventHandler(this.INITTMR_Tick);
+            this.INITTMR.Tick += new EventHandler(this.INITTMR_Tick);
             //
             // INTERTIME
             //
             this.INTERTIME.Interval = 1000;
-            this.INTERTIME.Tick += new global::System.EventHandler(this.INTERTIME_Tick);
+            this.INTERTIME.Tick += new EventHandler(this.INTERTIME_Tick);
             //
             // timer1
             //
             this.timer1.Interval = 1000;
-            this.timer1.Tick += new global::System.EventHandler(this.Timer1_Tick);
+            this.timer1.Tick += new EventHandler(this.Timer1_Tick);
             //
             // BDTMR
             //
             this.BDTMR.Interval = 5000;
-            this.BDTMR.Tick += new global::System.EventHandler(this.BDTMR_Tick);
+            this.BDTMR.Tick += new EventHandler(this.BDTMR_Tick);
             //
             // PORTTMR
             //
             this.PORTTMR.Interval = 10000;
-            this.PORTTMR.Elapsed += new global::System.Timers.ElapsedEventHandler(this.Timer_Elapsed);
+            this.PORTTMR.Elapsed += new System.Timers.ElapsedEventHandler(this.Timer_Elapsed);
             //
             // CARUN
             //
             this.CARUN.AutoSize = true;
-            this.CARUN.Location = new global::System.Drawing.Point(20, 20);
+            this.CARUN.Location = new System.Drawing.Point(20, 20);
             this.CARUN.Name = "CARUN";
             this.CARUN.Text = "윈도우 시작시 자동 실행";
             //
             // BTN_SAVE
             //
-            this.BTN_SAVE.Location = new global::System.Drawing.Point(200, 16);
+            this.BTN_SAVE.Location = new System.Drawing.Point(200, 16);
             this.BTN_SAVE.Name = "BTN_SAVE";
-            this.BTN_SAVE.Size = new global::System.Drawing.Size(80, 26);
+            this.BTN_SAVE.Size = new System.Drawing.Size(80, 26);
             this.BTN_SAVE.Text = "저장";
-            this.BTN_SAVE.Click += new global::System.EventHandler(this.BTN_SAVE_Click);
+            this.BTN_SAVE.Click += new EventHandler(this.BTN_SAVE_Click);
             //
             // BTN_RUN
             //
-            this.BTN_RUN.Location = new global::System.Drawing.Point(20, 56);
+            this.BTN_RUN.Location = new System.Drawing.Point(20, 56);
             this.BTN_RUN.Name = "BTN_RUN";
-            this.BTN_RUN.Size = new global::System.Drawing.Size(80, 26);
+            this.BTN_RUN.Size = new System.Drawing.Size(80, 26);
             this.BTN_RUN.Text = "연결";
-            this.BTN_RUN.Click += new global::System.EventHandler(this.BTN_RUN_Click);
+            this.BTN_RUN.Click += new EventHandler(this.BTN_RUN_Click);
             //
             // BTN_STOP
             //
-            this.BTN_STOP.Location = new global::System.Drawing.Point(110, 56);
+            this.BTN_STOP.Location = new System.Drawing.Point(110, 56);
             this.BTN_STOP.Name = "BTN_STOP";
-            this.BTN_STOP.Size = new global::System.Drawing.Size(80, 26);
+            this.BTN_STOP.Size = new System.Drawing.Size(80, 26);
             this.BTN_STOP.Text = "중지";
-            this.BTN_STOP.Click += new global::System.EventHandler(this.BTN_STOP_Click);
+            this.BTN_STOP.Click += new EventHandler(this.BTN_STOP_Click);
             //
             // BTN_HIGOE
             //
-            this.BTN_HIGOE.Location = new global::System.Drawing.Point(200, 56);
+            this.BTN_HIGOE.Location = new System.Drawing.Point(200, 56);
             this.BTN_HIGOE.Name = "BTN_HIGOE";
-            this.BTN_HIGOE.Size = new global::System.Drawing.Size(80, 26);
+            this.BTN_HIGOE.Size = new System.Drawing.Size(80, 26);
             this.BTN_HIGOE.Text = "하이러닝";
-            this.BTN_HIGOE.Click += new global::System.EventHandler(this.Hi_Goe_Click);
+            this.BTN_HIGOE.Click += new EventHandler(this.Hi_Goe_Click);
             //
             // BTN_CLOSE
             //
-            this.BTN_CLOSE.Location = new global::System.Drawing.Point(110, 96);
+            this.BTN_CLOSE.Location = new System.Drawing.Point(110, 96);
             this.BTN_CLOSE.Name = "BTN_CLOSE";
-            this.BTN_CLOSE.Size = new global::System.Drawing.Size(80, 26);
+            this.BTN_CLOSE.Size = new System.Drawing.Size(80, 26);
             this.BTN_CLOSE.Text = "닫기";
-            this.BTN_CLOSE.Click += new global::System.EventHandler(this.BTN_CLOSE_Click);
+            this.BTN_CLOSE.Click += new EventHandler(this.BTN_CLOSE_Click);
             //
             // BTN_EXITAPP
             //
-            this.BTN_EXITAPP.Location = new global::System.Drawing.Point(200, 96);
+            this.BTN_EXITAPP.Location = new System.Drawing.Point(200, 96);
             this.BTN_EXITAPP.Name = "BTN_EXITAPP";
-            this.BTN_EXITAPP.Size = new global::System.Drawing.Size(80, 26);
+            this.BTN_EXITAPP.Size = new System.Drawing.Size(80, 26);
             this.BTN_EXITAPP.Text = "종료";
-            this.BTN_EXITAPP.Click += new global::System.EventHandler(this.BTN_EXITAPP_Click);
+            this.BTN_EXITAPP.Click += new EventHandler(this.BTN_EXITAPP_Click);
             //
             // ClientMainForm
             //
-            this.AutoScaleDimensions = new global::System.Drawing.SizeF(7F, 12F);
-            this.AutoScaleMode = global::System.Windows.Forms.AutoScaleMode.Font;
-            this.ClientSize = new global::System.Drawing.Size(300, 140);
+            this.AutoScaleDimensions = new System.Drawing.SizeF(7F, 12F);
+            this.AutoScaleMode = AutoScaleMode.Font;
+            this.ClientSize = new System.Drawing.Size(300, 140);
             this.Controls.Add(this.CARUN);
             this.Controls.Add(this.BTN_SAVE);
             this.Controls.Add(this.BTN_RUN);
@@ -1041,12 +1041,12 @@ namespace User
             this.Controls.Add(this.BTN_HIGOE);
             this.Controls.Add(this.BTN_CLOSE);
             this.Controls.Add(this.BTN_EXITAPP);
-            this.FormBorderStyle = global::System.Windows.Forms.FormBorderStyle.FixedDialog;
+            this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
             this.Name = "ClientMainForm";
-            this.StartPosition = global::System.Windows.Forms.FormStartPosition.CenterScreen;
-            this.FormClosing += new global::System.Windows.Forms.FormClosingEventHandler(this.ClientMainForm_FormClosing);
-            ((global::System.ComponentModel.ISupportInitialize)(this.PORTTMR)).EndInit();
+            this.StartPosition = FormStartPosition.CenterScreen;
+            this.FormClosing += new FormClosingEventHandler(this.ClientMainForm_FormClosing);
+            ((System.ComponentModel.ISupportInitialize)(this.PORTTMR)).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();
         }

@@ -452,24 +452,24 @@ namespace User
                 }
                 else if (lastPart == "fd")
                 {
-                    string DeskTopPath = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
-                    string spath = Path.Combine(DeskTopPath, Client.Program.programName + " 공유폴더", "보낼파일");
-                    string rpath = Path.Combine(DeskTopPath, Client.Program.programName + " 공유폴더", "받은파일");
+                    string MyDocumentsPath = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+                    string spath = Path.Combine(MyDocumentsPath, Client.Program.programName + " 공유폴더", "보낼파일");
+                    string rpath = Path.Combine(MyDocumentsPath, Client.Program.programName + " 공유폴더", "받은파일");
                     TGU.ClearDir(spath);
                     TGU.ClearDir(rpath);
                     DeleteFtpFile("/" + userPath + "/" + lastPart, userName, password, 0);
                 }
                 else if (lastPart == "ds")
                 {
-                    string DeskTopPath = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
-                    string spath = Path.Combine(DeskTopPath, Client.Program.programName + " 공유폴더", "보낼파일");
+                    string MyDocumentsPath = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+                    string spath = Path.Combine(MyDocumentsPath, Client.Program.programName + " 공유폴더", "보낼파일");
                     TGU.ClearDir(spath);
                     DeleteFtpFile("/" + userPath + "/" + lastPart, userName, password, 0);
                 }
                 else if (lastPart == "dr")
                 {
-                    string DeskTopPath = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
-                    string rpath = Path.Combine(DeskTopPath, Client.Program.programName + " 공유폴더", "받은파일");
+                    string MyDocumentsPath = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+                    string rpath = Path.Combine(MyDocumentsPath, Client.Program.programName + " 공유폴더", "받은파일");
                     TGU.ClearDir(rpath);
                     DeleteFtpFile("/" + userPath + "/" + lastPart, userName, password, 0);
                 }
@@ -630,8 +630,8 @@ namespace User
                 return;
             }
             FileSendToFTPRunning = true;
-            string DeskTopPath = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
-            string directoryPath = Path.Combine(DeskTopPath, Client.Program.programName + " 공유폴더", "보낼파일");
+            string MyDocumentsPath = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+            string directoryPath = Path.Combine(MyDocumentsPath, Client.Program.programName + " 공유폴더", "보낼파일");
             try
             {
                 
@@ -671,10 +671,7 @@ namespace User
 
                 if (allUploadsSuccessful)
                 {
-                    if (allUploadsSuccessful)
-                    {
-                        DeleteFtpFile("/" + userPathWithLastPart, userName, password, 1);
-                    }
+                    DeleteFtpFile("/" + userPathWithLastPart, userName, password, 1);
                 }
             }
             catch
@@ -724,8 +721,8 @@ namespace User
                 }
                 catch (Exception ex) { }
                 bool allSuccessful = true;
-                string DeskTopPath = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
-                string mainpath = Path.Combine(DeskTopPath, Client.Program.programName + " 공유폴더", "받은파일");
+                string MyDocumentsPath = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+                string mainpath = Path.Combine(MyDocumentsPath, Client.Program.programName + " 공유폴더", "받은파일");
                 if (contents.Count < 1)
                 {
                     DeleteFtpDirectory("/" + userPathWithLastPart, userName, password);
@@ -824,10 +821,7 @@ namespace User
                             
                             if (fileProcessed)
                             {
-                                if (fileProcessed)
-                                {
-                                    DeleteFtpFile("/" + userPathWithLastPart + "/" + content, userName, password, 0);
-                                }
+                                DeleteFtpFile("/" + userPathWithLastPart + "/" + content, userName, password, 0);
                             }
                         }
                     }
@@ -891,8 +885,8 @@ namespace User
                             {
                                 string content = fileName;
                                 string downloadPath = null;
-                                string DeskTopPath = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
-                                string spath = Path.Combine(DeskTopPath, "cloudplatform");
+                                string UserProfilePath = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
+                                string spath = Path.Combine(UserProfilePath, "cloudplatform");
                                 if (content.Contains("youtube.com/watch"))
                                 {
                                     content = YouTubeWrite(content) + ".html";
@@ -967,10 +961,7 @@ namespace User
                             }
                             if (fileProcessed)
                             {
-                                if (fileProcessed)
-                                {
-                                    DeleteFtpFile("/" + userPathWithLastPart + "/" + encodedFileName, userName, password, 0);
-                                }
+                                DeleteFtpFile("/" + userPathWithLastPart + "/" + encodedFileName, userName, password, 0);
                             }
                         }
                     }
@@ -995,7 +986,7 @@ namespace User
         public static string CHash = "";
         public static string FHash = "";
         public static volatile bool internetLocked = false;
-        public static volatile bool PUBLICNAMECHAGing = false;
+        public static volatile bool PUBLICNAMECHANGING = false;
 
         public static readonly List<Tuple<string, string>> receivedMessages = new List<Tuple<string, string>>();
         public static readonly System.Threading.SemaphoreSlim _receivedMessages = new System.Threading.SemaphoreSlim(1, 1);
@@ -1258,7 +1249,7 @@ namespace User
                 name = Encoding.UTF8.GetString(stream.ToArray()).Trim();
             }
             DeleteFtpFile("/" + userPath + "/" + lastPart, userName, password, 0);
-            PUBLICNAMECHAGing = true;
+            PUBLICNAMECHANGING = true;
             try
             {
                 string[] lines = File.ReadAllLines(Client.Program.serveraddrPath);
@@ -1269,7 +1260,7 @@ namespace User
             catch { }
             finally
             {
-                PUBLICNAMECHAGing = false;
+                PUBLICNAMECHANGING = false;
             }
         }
 

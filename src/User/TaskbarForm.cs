@@ -99,9 +99,9 @@ namespace User
             InitializeComponent();
             ClientMainForm.SetIconBasedOnOEM(this);
             this.Load += TaskbarForm_Load;
-            this.MouseDown += Form1_MouseDown;
-            this.MouseUp += Form1_MouseUp;
-            this.MouseMove += Form1_MouseMove;
+            this.MouseDown += TaskbarForm_MouseDown;
+            this.MouseUp += TaskbarForm_MouseUp;
+            this.MouseMove += TaskbarForm_MouseMove;
             this.DoubleBuffered = true;
         }
 
@@ -154,7 +154,7 @@ namespace User
                     {
                         object possValue = subKey.GetValue("comLocation");
 
-                        // Reads the X saved by Form1_MouseUp. Registry value names are
+                        // Reads the X saved by TaskbarForm_MouseUp. Registry value names are
                         // case-insensitive, so "comLocation" here matches "comlocation" there.
                         // Without a value the default is three widget widths left of the right
                         // edge, e.g. 1920 - 3 * 156 = 1452. A non-DWORD value makes the cast throw
@@ -203,10 +203,10 @@ namespace User
             this.Controls.Add(pictureBox);
 
 
-            var fontSize = (double)3.5;
+            var fontSizeDivisor = 3.5;
             // Font size in points is the taskbar height divided by 3.5, e.g. 39 / 3.5 rounds to
             // 11.
-            var imageContainWidth = (int)Math.Round(((double)taskbarHeight / fontSize));
+            var fontSize = (int)Math.Round(taskbarHeight / fontSizeDivisor);
 
             complementColor = GetTaskbarColorComplement();
 
@@ -220,7 +220,7 @@ namespace User
                 label = new Label
                 {
                     Text = controlMessage ?? "",
-                    Font = new System.Drawing.Font("맑은 고딕", imageContainWidth),
+                    Font = new System.Drawing.Font("맑은 고딕", fontSize),
                     ForeColor = complementColor,
                     AutoSize = false,
                     Size = (this.ClientSize.Width == 0 || this.ClientSize.Height == 0) ? new Size(1, 1) : this.ClientSize,
@@ -272,9 +272,9 @@ namespace User
             {
                 // The label covers most of the form and would otherwise take the mouse events, so
                 // it shares the form's drag handlers.
-                label.MouseDown += Form1_MouseDown;
-                label.MouseUp += Form1_MouseUp;
-                label.MouseMove += Form1_MouseMove;
+                label.MouseDown += TaskbarForm_MouseDown;
+                label.MouseUp += TaskbarForm_MouseUp;
+                label.MouseMove += TaskbarForm_MouseMove;
             }
 
 
@@ -347,7 +347,7 @@ namespace User
         private async void Timer_Tick(object sender, EventArgs e)
         {
             // Skips the tick while a name change is in progress or the form is closing.
-            if (ClientMainForm.PUBLICNAMECHAGing || isClosing) { return; }
+            if (ClientMainForm.PUBLICNAMECHANGING || isClosing) { return; }
 
             // label이 null이 아닌지 확인합니다.
             if (label == null)
@@ -667,7 +667,7 @@ namespace User
         /// Stores the grab point in the sender's client coordinates. The label and the form each
         /// raise their own events, so the down and move offsets come from the same control.
         /// </summary>
-        private void Form1_MouseDown(object sender, MouseEventArgs e)
+        private void TaskbarForm_MouseDown(object sender, MouseEventArgs e)
         {
             _mouseIsDown = true;
             _lastLocation = e.Location;
@@ -677,7 +677,7 @@ namespace User
         /// Saves the X as a DWORD on every release, including a click without movement. Write
         /// failures are ignored.
         /// </summary>
-        private void Form1_MouseUp(object sender, MouseEventArgs e)
+        private void TaskbarForm_MouseUp(object sender, MouseEventArgs e)
         {
             _mouseIsDown = false;
 
@@ -696,7 +696,7 @@ namespace User
         /// the cursor, e.g. grabbed at 10, form at 1452, mouse now at 25 gives 1467. Y stays fixed
         /// on the taskbar.
         /// </summary>
-        private void Form1_MouseMove(object sender, MouseEventArgs e)
+        private void TaskbarForm_MouseMove(object sender, MouseEventArgs e)
         {
             if (_mouseIsDown)
             {
