@@ -82,7 +82,7 @@ namespace IXLARIA
 
 		}
 
-		public void SetSUbPath(string basedir)
+		public void SetSubPath(string basedir)
 		{
 			PATH =TGU.SubPath(PATH, basedir);
 		}

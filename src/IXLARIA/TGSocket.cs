@@ -761,7 +761,7 @@ namespace IXLARIA
         }
 
         // ------------------------
-        // 18/12/24(월) v1.0.2: chechsum
+        // 18/12/24(월) v1.0.2: checksum
 
         public static bool Checksum(byte[] ba, bool getv)
         {
@@ -773,7 +773,7 @@ namespace IXLARIA
             byte b = (byte)(v % 100);
             if (getv)
             {
-                return (b == ba[ba.Length - 1]) ? true : false;
+                return b == ba[ba.Length - 1];
             }
             else
             {
@@ -1026,10 +1026,10 @@ namespace IXLARIA
 
             RECVP.SetType0();
 
-            return BeginReveive(sk);
+            return BeginReceive(sk);
         }
 
-        private bool BeginReveive(Socket sk)
+        private bool BeginReceive(Socket sk)
         {
             try
             {
@@ -1118,7 +1118,7 @@ namespace IXLARIA
             // 오프셋 다 채워졌나?
             if (RECVP.offset < RECVP.offset2)
             {
-                BeginReveive(sk);
+                BeginReceive(sk);
                 return;
             }
 
@@ -1134,7 +1134,7 @@ namespace IXLARIA
                         RECVP.SetType0();
                     }
 
-                    BeginReveive(sk);
+                    BeginReceive(sk);
                     return;
                 }
                 else
@@ -1157,7 +1157,7 @@ namespace IXLARIA
 
                 RECVP.SetType0();
 
-                BeginReveive(sk);
+                BeginReceive(sk);
                 return;
             }
         }
