@@ -327,8 +327,6 @@ namespace IXLARIA
                         string USBCOMInfo = Convert.ToString(regKey2?.GetValue("LocationInformation"));
                         regKey2?.Close();
 
-                        string exMtDevID = USBDeviceId;
-
                         regKey2 = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\OSBASE\iDisplay\DeviceMap");
                         string USBVIDPID = Convert.ToString(regKey2.GetValue("USBVID_3080PID_2002" + USBDeviceId));
                         regKey2.Close();
@@ -358,17 +356,15 @@ namespace IXLARIA
                         // Driver is "<class key>\<instance>". Splitting at the last backslash
                         // gives the Class subkey that receives mtxk_nodebits below.
                         string PathInformation = Convert.ToString(regKey2.GetValue("Driver"));
-                        string PathInformation1 = PathInformation.Substring(0, PathInformation.LastIndexOf('\\'));
-                        string PathInformation2 = PathInformation.Substring(PathInformation.LastIndexOf('\\') + 1);
-                        string DriverPath = PathInformation1;
-                        string USBDevice1 = PathInformation2;
+                        string DriverPath = PathInformation.Substring(0, PathInformation.LastIndexOf('\\'));
+                        string DriverInstance = PathInformation.Substring(PathInformation.LastIndexOf('\\') + 1);
                         regKey2.Close();
                         //end
 
                         string mtxk_flags = String.Format("{0:D4}_mtxk_flags", displaycount);
                         // Gives one bit per seat, one place above its index: displaycount 0 gives
                         // 2, and 2 gives 8.
-                        int displaylockbit = (int)(Math.Pow(2, displaycount + 1));
+                        int displaylockbit = (int)Math.Pow(2, displaycount + 1);
                         // The MultiSeat seat key is 1-based: displaycount 0 gives "01".
                         string displaycount2 = (displaycount + 1).ToString("D2");
 
@@ -379,7 +375,7 @@ namespace IXLARIA
                         if (displaycount < 10)
                         {
                             string mtxk_source = String.Format("000001{0:D2}_mtxk_source", displaycount);
-                            regKey2.SetValue(mtxk_source, (displaycount), RegistryValueKind.DWord);
+                            regKey2.SetValue(mtxk_source, displaycount, RegistryValueKind.DWord);
                         }
                         else
                         {
@@ -389,7 +385,7 @@ namespace IXLARIA
                         regKey2.SetValue(mtxk_flags, 1, RegistryValueKind.DWord);
                         regKey2.Close();
 
-                        regKey2 = Registry.LocalMachine.CreateSubKey("SYSTEM\\CurrentControlSet\\Control\\Class\\" + DriverPath + "\\" + USBDevice1);
+                        regKey2 = Registry.LocalMachine.CreateSubKey("SYSTEM\\CurrentControlSet\\Control\\Class\\" + DriverPath + "\\" + DriverInstance);
                         regKey2.SetValue("mtxk_nodebits", displaylockbit, RegistryValueKind.DWord);
                         regKey2.Close();
 

@@ -23,7 +23,7 @@ namespace IXLARIA
         {
             string[] UserName = new string[11];        // 계정이름이 지정된 각 자리수에 저장 UserName[1] ~ UserName[10]
 
-            string _Comport = Environment.UserName.ToLower();
+            string accountName = Environment.UserName.ToLower();
 
             // Turning on seconds in the taskbar clock only changes the current user's setting. Any
             // failure while writing it is ignored.
@@ -31,7 +31,7 @@ namespace IXLARIA
 
             try
             {                
-                reg.SetValue("ShowSecondsInSystemClock", (int)1, Microsoft.Win32.RegistryValueKind.DWord);
+                reg.SetValue("ShowSecondsInSystemClock", 1, Microsoft.Win32.RegistryValueKind.DWord);
             }
             catch { }
 
@@ -45,7 +45,7 @@ namespace IXLARIA
                 {
                     object Propertyname = comportVal.GetPropertyValue("Name");
                     string _comport = Propertyname.ToString().Substring(Propertyname.ToString().LastIndexOf('(') + 1);
-                    _comport = _comport.ToString().Substring(0, _comport.ToString().LastIndexOf(')'));
+                    _comport = _comport.Substring(0, _comport.LastIndexOf(')'));
 
                     object PropertyValue = comportVal.GetPropertyValue("DeviceID");
 
@@ -107,7 +107,7 @@ namespace IXLARIA
                     {
                         string ChildMotherHubInformation = "";
                         string PIDw = PropertyValue.ToString();
-                        PIDw = PIDw.Substring(0, PIDw.ToString().LastIndexOf('&'));
+                        PIDw = PIDw.Substring(0, PIDw.LastIndexOf('&'));
                         string PIDa = PIDw.Substring(PIDw.LastIndexOf('\\') + 1);
                         PIDw = PIDw.Substring(0, PIDw.LastIndexOf('\\'));
                         PIDw = PIDw.Substring(0, PIDw.LastIndexOf('&'));
@@ -155,7 +155,7 @@ namespace IXLARIA
                     {
                         string ChildMotherHubInformation = "";
                         string PIDw = PropertyValue.ToString();
-                        PIDw = PIDw.Substring(0, PIDw.ToString().LastIndexOf('&'));
+                        PIDw = PIDw.Substring(0, PIDw.LastIndexOf('&'));
                         string PIDa = PIDw.Substring(PIDw.LastIndexOf('\\') + 1);
                         // This differs from the VID_2A03 branch: the parent key here comes from
                         // the full device ID, not from the copy already trimmed at '&'.
@@ -283,12 +283,12 @@ namespace IXLARIA
         {
             string[] UserName = new string[11];
             string[] StComport = new string[11];
-            string _Comport = Environment.UserName.ToLower();
+            string accountName = Environment.UserName.ToLower();
 
             RegistryKey reg = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Explorer", true).OpenSubKey("Advanced", true);
             try
             {
-                reg.SetValue("ShowSecondsInSystemClock", (int)1, Microsoft.Win32.RegistryValueKind.DWord);
+                reg.SetValue("ShowSecondsInSystemClock", 1, Microsoft.Win32.RegistryValueKind.DWord);
             }
             catch { }
             reg.Close();
@@ -327,7 +327,7 @@ namespace IXLARIA
 
                 // The comparison is case-sensitive against a lowercased account name, so
                 // DefaultUserName has to be stored in lowercase to match.
-                if (UserName[idx] == _Comport)
+                if (UserName[idx] == accountName)
                 {
                     reg = Registry.CurrentUser.OpenSubKey("Control Panel", true).OpenSubKey("International", true);
                     // s1159 and s2359 are the AM/PM designators. Setting both to the port makes
@@ -353,16 +353,16 @@ namespace IXLARIA
         public static void ComPort()
         {
             string[] UserName = new string[11];        // 계정이름이 지정된 각 자리수에 저장 UserName[1] ~ UserName[10]
-            string LocationInformation = "";    // LocationInformation 정보를 받아옴.
-            string Port = "";
-            string _Comport = Environment.UserName.ToLower();     // Listening 실행한 계정명
+            string seatMotherHubPort = "";    // MotherHubPort 정보를 받아옴.
+            string seatComPorHub = "";
+            string accountName = Environment.UserName.ToLower();     // Listening 실행한 계정명
 
             RegistryKey reg;
 
             try
             {
                 reg = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Explorer").CreateSubKey("Advanced");
-                reg.SetValue("ShowSecondsInSystemClock", (int)1, Microsoft.Win32.RegistryValueKind.DWord);
+                reg.SetValue("ShowSecondsInSystemClock", 1, Microsoft.Win32.RegistryValueKind.DWord);
                 reg.Close();
             }
             catch { }
@@ -410,7 +410,7 @@ namespace IXLARIA
                 // Seats with no DefaultUserName keep a null entry and never equal the account
                 // name. Several seats with the same user each run the scan, and the last one
                 // scanned sets Port.
-                if (UserName[loop] == _Comport)
+                if (UserName[loop] == accountName)
                 {
                     /* 개방형 ComHub Port 탐지 */
                     if (loop == 10)
@@ -418,17 +418,17 @@ namespace IXLARIA
                         try
                         {
                             reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat").OpenSubKey(loop.ToString());
-                            // If ComPorHub is missing on seat 10, Port gets the literal fallback
-                            // text. No hub position ever equals it, so only MotherHubPort can
-                            // match.
-                            Port = reg.GetValue("ComPorHub", "값이 없습니다").ToString();
+                            // If ComPorHub is missing on seat 10, seatComPorHub gets the literal
+                            // fallback text. No hub position ever equals it, so only MotherHubPort
+                            // can match.
+                            seatComPorHub = reg.GetValue("ComPorHub", "값이 없습니다").ToString();
                             reg.Close();
                         }
                         catch { }
                         try
                         {
                             reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat").OpenSubKey(loop.ToString());
-                            LocationInformation = Convert.ToString(reg.GetValue("MotherHubPort"));
+                            seatMotherHubPort = Convert.ToString(reg.GetValue("MotherHubPort"));
                             reg.Close();
                         }
                         catch { }
@@ -439,14 +439,14 @@ namespace IXLARIA
                         try
                         {
                             reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat").OpenSubKey("0" + loop.ToString());
-                            Port = Convert.ToString(reg.GetValue("ComPorHub"));
+                            seatComPorHub = Convert.ToString(reg.GetValue("ComPorHub"));
                             reg.Close();
                         }
                         catch { }
                         try
                         {
                             reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\IBIK\MultiSeat").OpenSubKey("0" + loop.ToString());
-                            LocationInformation = Convert.ToString(reg.GetValue("MotherHubPort"));
+                            seatMotherHubPort = Convert.ToString(reg.GetValue("MotherHubPort"));
                             reg.Close();
                         }
                         catch { }
@@ -490,16 +490,15 @@ namespace IXLARIA
                                         string LocationInformationAA = Convert.ToString(reg.GetValue("LocationInformation"));
                                         string MotherHubInformaionAA = LocationInformationAA.Substring(LocationInformationAA.LastIndexOf('.') + 1);
                                         reg.Close();
-                                        // Port holds the seat's ComPorHub and LocationInformation
-                                        // holds its MotherHubPort. Either one may equal the
-                                        // device's hub position.
-                                        if (Port == MotherHubInformaionAA || LocationInformation == MotherHubInformaionAA)
+                                        // Either the seat's ComPorHub or its MotherHubPort may
+                                        // equal the device's hub position.
+                                        if (seatComPorHub == MotherHubInformaionAA || seatMotherHubPort == MotherHubInformaionAA)
                                         {
                                             // Name ends in "(COMn)". The text between the last '('
                                             // and the last ')' becomes the port, e.g. "USB Serial
                                             // Port (COM7)" gives "COM7".
                                             string _comport = Propertyname.ToString().Substring(Propertyname.ToString().LastIndexOf('(') + 1);
-                                            comport = _comport.ToString().Substring(0, _comport.ToString().LastIndexOf(')'));
+                                            comport = _comport.Substring(0, _comport.LastIndexOf(')'));
                                             reg = Registry.CurrentUser.OpenSubKey("Software", true).OpenSubKey("CloudSchool", true);
                                             reg.SetValue("Port", comport);
                                             reg.Close();
@@ -546,10 +545,10 @@ namespace IXLARIA
                                         string LocationInformationAA = Convert.ToString(reg.GetValue("LocationInformation"));
                                         string MotherHubInformaionAA = LocationInformationAA.Substring(LocationInformationAA.LastIndexOf('.') + 1);
                                         reg.Close();
-                                        if (Port == MotherHubInformaionAA || LocationInformation == MotherHubInformaionAA)
+                                        if (seatComPorHub == MotherHubInformaionAA || seatMotherHubPort == MotherHubInformaionAA)
                                         {
                                             string _comport = Propertyname.ToString().Substring(Propertyname.ToString().LastIndexOf('(') + 1);
-                                            comport = _comport.ToString().Substring(0, _comport.ToString().LastIndexOf(')'));
+                                            comport = _comport.Substring(0, _comport.LastIndexOf(')'));
                                             reg = Registry.CurrentUser.OpenSubKey("Software", true).OpenSubKey("CloudSchool", true);
                                             reg.SetValue("Port", comport);
                                             reg.Close();
@@ -613,10 +612,10 @@ namespace IXLARIA
                                         }
                                     }
 
-                                    if (ChildMotherHubInformation != "" && (Port == ChildMotherHubInformation || LocationInformation == ChildMotherHubInformation))
+                                    if (ChildMotherHubInformation != "" && (seatComPorHub == ChildMotherHubInformation || seatMotherHubPort == ChildMotherHubInformation))
                                     {
                                         string _comport = Propertyname.ToString().Substring(Propertyname.ToString().LastIndexOf('(') + 1);
-                                        comport = _comport.ToString().Substring(0, _comport.ToString().LastIndexOf(')'));
+                                        comport = _comport.Substring(0, _comport.LastIndexOf(')'));
                                         reg = Registry.CurrentUser.OpenSubKey("Software", true).OpenSubKey("CloudSchool", true);
                                         reg.SetValue("Port", comport);
                                         reg.Close();
@@ -660,10 +659,10 @@ namespace IXLARIA
                                     MotherHubInformaion = LocationInformationAA.Substring(LocationInformationAA.LastIndexOf('.') + 1);
                                     reg.Close();
 
-                                    if (Port == MotherHubInformaion || LocationInformation == MotherHubInformaion)
+                                    if (seatComPorHub == MotherHubInformaion || seatMotherHubPort == MotherHubInformaion)
                                     {
                                         string _comport = Propertyname.ToString().Substring(Propertyname.ToString().LastIndexOf('(') + 1);
-                                        comport = _comport.ToString().Substring(0, _comport.ToString().LastIndexOf(')'));
+                                        comport = _comport.Substring(0, _comport.LastIndexOf(')'));
                                         reg = Registry.CurrentUser.OpenSubKey("Software", true).OpenSubKey("CloudSchool", true);
                                         reg.SetValue("Port", comport);
                                         reg.Close();
@@ -716,10 +715,10 @@ namespace IXLARIA
                                         }
                                     }
 
-                                    if (ChildMotherHubInformation != "" && (Port == ChildMotherHubInformation || LocationInformation == ChildMotherHubInformation))
+                                    if (ChildMotherHubInformation != "" && (seatComPorHub == ChildMotherHubInformation || seatMotherHubPort == ChildMotherHubInformation))
                                     {
                                         string _comport = Propertyname.ToString().Substring(Propertyname.ToString().LastIndexOf('(') + 1);
-                                        comport = _comport.ToString().Substring(0, _comport.ToString().LastIndexOf(')'));
+                                        comport = _comport.Substring(0, _comport.LastIndexOf(')'));
                                         reg = Registry.CurrentUser.OpenSubKey("Software", true).OpenSubKey("CloudSchool", true);
                                         reg.SetValue("Port", comport);
                                         reg.Close();
@@ -759,10 +758,10 @@ namespace IXLARIA
                                     string LocationInformationAA = Convert.ToString(reg.GetValue("LocationInformation"));
                                     string MotherHubInformaion = LocationInformationAA.Substring(LocationInformationAA.LastIndexOf('.') + 1);
                                     reg.Close();
-                                    if (Port == MotherHubInformaion || LocationInformation == MotherHubInformaion)
+                                    if (seatComPorHub == MotherHubInformaion || seatMotherHubPort == MotherHubInformaion)
                                     {
                                         string _comport = Propertyname.ToString().Substring(Propertyname.ToString().LastIndexOf('(') + 1);
-                                        comport = _comport.ToString().Substring(0, _comport.ToString().LastIndexOf(')'));
+                                        comport = _comport.Substring(0, _comport.LastIndexOf(')'));
                                         reg = Registry.CurrentUser.OpenSubKey("Software", true).OpenSubKey("CloudSchool", true);
                                         reg.SetValue("Port", comport);
                                         reg.Close();
