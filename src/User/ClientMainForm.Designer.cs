@@ -534,7 +534,7 @@ namespace User
 
                         ToolStripMenuItem item;
                         item= new System.Windows.Forms.ToolStripMenuItem("자동매핑(&F)");
-                        item.Click += new EventHandler(this.Auto_setup1_Click);
+                        item.Click += new EventHandler(this.Auto_mapping_Click);
                         NFIMenu.Items.Add(item);
 
                         NFIMenu.Items.Add(new ToolStripSeparator());
@@ -569,7 +569,7 @@ namespace User
             }
         }
 
-        private void Auto_setup1_Click(object sender, EventArgs e)
+        private void Auto_mapping_Click(object sender, EventArgs e)
         {
             Auto_mapping();
         }
@@ -675,7 +675,7 @@ namespace User
 
                     ToolStripMenuItem item;
                     item= new System.Windows.Forms.ToolStripMenuItem("자동매핑(&F)");
-                    item.Click += new EventHandler(this.Auto_setup1_Click);
+                    item.Click += new EventHandler(this.Auto_mapping_Click);
                     NFIMenu.Items.Add(item);
 
                     NFIMenu.Items.Add(new ToolStripSeparator());

@@ -33,7 +33,7 @@ namespace Client.Tests
                 {
                     Registry.CurrentUser.DeleteSubKeyTree(@"SOFTWARE\CloudHub", false);
                     if (hub != null) Registry.CurrentUser.CreateSubKey(@"SOFTWARE\CloudHub").SetValue("Hub_Number", hub);
-                    typeof(User.ClientMainForm).GetMethod("Auto_setup1_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(mf, new object[] { null, EventArgs.Empty });
+                    typeof(User.ClientMainForm).GetMethod("Auto_mapping_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(mf, new object[] { null, EventArgs.Empty });
                     Assert.Equal(hub == null ? "" : "7", Registry.LocalMachine.OpenSubKey(@"SOFTWARE\CloudHub").GetValue("Hub_Number"));
                     Assert.Single(Application.OpenForms.OfType<AutoMapInfo>()).Close();
                 }
