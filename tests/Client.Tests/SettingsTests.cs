@@ -38,6 +38,7 @@ namespace Client.Tests
                     Assert.Single(Application.OpenForms.OfType<AutoMapInfo>()).Close();
                 }
                 Registry.CurrentUser.DeleteSubKeyTree(@"SOFTWARE\CloudHub", false);
+                Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\CloudHub", false);
                 Setup.Close(mf);
             });
         }
